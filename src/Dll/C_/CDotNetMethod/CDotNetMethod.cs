@@ -1,0 +1,915 @@
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+unsafe partial class Module1
+{
+    private const ushort DotNetElementClassId = 65024;
+
+    /* 
+     *  Pour faire la correspondance [ cle <=> objet .NET ],
+     *  on utilise un handle pour cibler une variable dans GCHandleTable
+     */
+    #region Handle MethodInfo
+    public static bp* InitMethodHandle(bp* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
+
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static void FreeMethodHandle(bp* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Free();
+        par_this->m_nHandle = 0;
+    }
+
+    public static bp* SetMethodHandle(bp* par_this, MethodInfo par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Target = par_pobj;
+
+        return par_this;
+    }
+
+    public static MethodInfo GetHandledMethod(bp* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (MethodInfo)pObjet;
+    }
+
+    public static MethodInfo MethodFromHandle(bp* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (MethodInfo)pObjet;
+    }
+    #endregion
+
+    #region Handle Exception
+    public static bq* InitExceptionHandle(bq* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static void FreeExceptionHandle(bq* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Free();
+        par_this->m_nHandle = 0;
+    }
+
+    public static bq* SetExceptionHandle(bq* par_this, System.Exception par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Target = par_pobj;
+
+        return par_this;
+    }
+
+    public static System.Exception GetHandledException(bq* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (System.Exception)pObjet;
+    }
+
+    public static System.Exception ExceptionFromHandle(bq* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (System.Exception)pObjet;
+    }
+    #endregion
+
+    #region Handle Module
+    public static bs* InitModuleHandle(bs* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
+
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static void FreeModuleHandle(bs* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Free();
+        par_this->m_nHandle = 0;
+    }
+
+    public static bs* SetModuleHandle(bs* par_this, Module par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Target = par_pobj;
+
+        return par_this;
+    }
+
+    public static Module ModuleFromHandle(bs* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (Module)pObjet;
+    }
+    #endregion
+
+    #region Handle ParameterInfo
+    public static bt* InitParameterHandle(bt* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
+
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static void FreeParameterHandle(bt* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Free();
+        par_this->m_nHandle = 0;
+    }
+
+    public static bt* SetParameterHandle(bt* par_this, ParameterInfo par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Target = par_pobj;
+
+        return par_this;
+    }
+
+    public static ParameterInfo ParameterFromHandle(bt* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (ParameterInfo)pObjet;
+    }
+    #endregion
+
+    #region Handle PropertyInfo
+    public static bv* InitPropertyHandle(bv* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
+
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static void FreePropertyHandle(bv* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Free();
+        par_this->m_nHandle = 0;
+    }
+
+    public static bv* SetPropertyHandle(bv* par_this, PropertyInfo par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Target = par_pobj;
+
+        return par_this;
+    }
+
+    public static PropertyInfo PropertyFromHandle(bv* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (PropertyInfo)pObjet;
+    }
+    #endregion
+
+    #region Handle Type
+    public static bd* InitTypeHandle(bd* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
+
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static bd* SetTypeHandle(bd* par_this, System.Type par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Target = par_pobj;
+
+        return par_this;
+    }
+
+    public static System.Type TypeFromHandle(bd* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        object pObjet = pcsObjetFromHandle.Target;
+
+        return (System.Type)pObjet;
+    }
+    #endregion
+
+    #region Handle MethodInfo[]
+    public static bx* InitMethodArrayHandle(bx* par_this, MethodInfo[] par_pobj)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.Alloc(par_pobj);
+        par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
+        return par_this;
+    }
+
+    public static void FreeMethodArrayHandle(bx* par_this)
+    {
+        GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
+        pcsObjetFromHandle.Free();
+        par_this->m_nHandle = 0;
+    }
+    #endregion
+
+    public static ushort* GetMethodReturnTypeFullName(CDotNetMethod* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtFoncName) != 0)
+        {
+            {
+                //  on doit changer szName 
+                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)&i->m_phMethode).ReturnType.FullName));
+                ddz((CTString*)&i->m_cnameChgtFoncName, ret);
+                {
+                    System.IntPtr myos = (System.IntPtr)ret;
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+                }
+            }
+
+        }
+        ret = atu((CTString*)&i->m_cnameChgtFoncName);
+        return ret;
+    }
+
+    public static int GetMethodParameterCount(CDotNetMethod* i)
+    {
+        int v = MethodFromHandle((bp*)&i->m_phMethode).GetParameters().Length;
+        return v;
+    }
+
+    public static int IsMethodVirtual(CDotNetMethod* i)
+    {
+        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsVirtual;
+        return v ? 1 : 0;
+    }
+
+    public static int IsMethodStatic(CDotNetMethod* i)
+    {
+        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsStatic;
+        return v ? 1 : 0;
+    }
+
+    public static int IsMethodPrivate(CDotNetMethod* i)
+    {
+        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsPrivate;
+        return v ? 1 : 0;
+    }
+
+    public static int IsMethodPublic(CDotNetMethod* i)
+    {
+        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsPublic;
+        return v ? 1 : 0;
+    }
+
+    public static int InvokeMethod(ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters, MethodInfo gcMethod, object gcObj, CSLevel* pclPile, int nNbParamPile, int bValeurRetour, STOperationDotNet* pstOperation)
+    {
+        System.Exception ex = null;
+        object retApp = null;
+        object[] args = null;
+        System.Reflection.ParameterInfo[] tabParam = null;
+
+        /* Recup des infos sur la fonction
+         */
+        tabParam = gcMethod.GetParameters();
+        /* -----------------------------------------------*/
+        /* Phase 1 :                                     */
+        /*     Exctractions des arguments de la pile */
+        /* -----------------------------------------------*/
+        args = null;
+        try
+        {
+            args = ExtractArguments(pclPile, nNbParamPile, tabParam, pstOperation);
+            if ((nNbParamPile > 0) && (args == null))
+            {
+                return 0;
+            }
+        }
+        catch (System.Exception exItem)
+        {
+            ex = exItem;
+            amc(*(int*)&pstOperation->m_pclThreadAssociee, ex, pszTypeName, pszMethodName, pszParameters);
+            return 0;
+        }
+
+        /* -----------------------------------------------*/
+        /* Phase 2 :                                     */
+        /*     Appel de la fonction */
+        /* -----------------------------------------------*/
+        try
+        {
+            // invocation de la methode
+            retApp = (gcMethod.Invoke(gcObj, args));
+        }
+        catch (System.Exception ex2)
+        {
+            ex = ex2;
+
+            amc(*(int*)&pstOperation->m_pclThreadAssociee, ex, pszTypeName, pszMethodName, pszParameters);
+            return 0;
+        }
+
+        /* -----------------------------------------------*/
+        /*                                      */
+        /* Phase 3 :                                                */
+        /*                                                       */
+        /* Mise en forme de la valeur de retour    */
+        /*                                                       */
+        /* -----------------------------------------------*/
+        return amd(pszTypeName, pszMethodName, pszParameters, pstOperation, pclPile, nNbParamPile, bValeurRetour, retApp, args, tabParam);
+    }
+
+    public static void ExceptionAddRef(CDotNetException* i)
+    {
+        avm((CAddRefRelease*)(((byte*)(i)) - 8));
+    }
+
+    public static void ExceptionRelease(CDotNetException* i)
+    {
+        avj((CAddRefRelease*)(((byte*)(i)) - 8));
+    }
+
+    public static void* ExceptionAsObject(CDotNetException* i)
+    {
+        return ((((byte*)(i)) - 12 == null) ? null : (void*)(((byte*)(i)) - 12 + 8));
+    }
+
+    public static IDotNetInstance* GetExceptionInnerInstance(CDotNetException* i)
+    {
+        System.Exception ex;
+        if ((ExceptionFromHandle((bq*)&i->m_hException)).InnerException != null)
+            ex = (ExceptionFromHandle((bq*)&i->m_hException)).InnerException;
+        else
+            ex = GetHandledException((bq*)&i->m_hException);
+        IDotNetInstance* pclInstance = (amb(ex));
+        return pclInstance;
+    }
+
+    public static IDotNetInstance* GetExceptionInstance(CDotNetException* i)
+    {
+        IDotNetInstance* pclInstance = (amb(GetHandledException((bq*)&i->m_hException)));
+        return pclInstance;
+    }
+
+    public static void DeleteModule(CDotNetModule* i)
+    {
+        CDotNetModule* pt;
+
+        pt = (i);
+        if (pt != null)
+            ReleaseModule(pt, 1);
+    }
+
+    public static void* ReleaseModule(CDotNetModule* i, uint delete_flags)
+    {
+        amt(i);
+        if ((delete_flags & 1) != 0) delete((void*)i);
+        return i;
+    }
+
+    public static ushort* GetModuleName(CDotNetModule* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtName) != 0)
+        {
+            //  on doit changer szName 
+            arp((CTString*)&i->m_cnameChgtName, ModuleFromHandle((bs*)&i->m_phModule).Name);
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtName));
+        return ret;
+    }
+
+    public static void DeleteParameter(CDotNetParameter* i)
+    {
+        CDotNetParameter* pt;
+
+        pt = (i);
+        if (pt != null)
+            ReleaseParameter(pt, 1);
+    }
+
+    public static void* ReleaseParameter(CDotNetParameter* i, uint delete_flags)
+    {
+        anj(i);
+        if ((delete_flags & 1) != 0) delete((void*)i);
+        return i;
+    }
+
+    public static ushort* GetParameterName(CDotNetParameter* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtName) != 0)
+        {
+            {
+                //  on doit changer szName 
+                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((bt*)&i->m_pDotNetParameter).Name));
+                ddz((CTString*)&i->m_cnameChgtName, ret);
+                {
+                    System.IntPtr myos = (System.IntPtr)ret;
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+                }
+            }
+
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtName));
+        return ret;
+    }
+
+    public static ushort* GetParameterTypeName(CDotNetParameter* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtType) != 0)
+        {
+            {
+                System.Type pgcType = ParameterFromHandle((bt*)&i->m_pDotNetParameter).ParameterType;
+                //  on doit changer szName 
+                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.Name));
+                ddz((CTString*)&i->m_cnameChgtType, ret);
+                {
+                    System.IntPtr myos = (System.IntPtr)ret;
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+                }
+            }
+
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtType));
+        return ret;
+    }
+
+    public static ushort* GetParameterTypeFullName(CDotNetParameter* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtTypeFullName) != 0)
+        {
+            {
+                System.Type pgcType = ParameterFromHandle((bt*)&i->m_pDotNetParameter).ParameterType;
+                //  on doit changer szName 
+                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.FullName));
+                ddz((CTString*)&i->m_cnameChgtTypeFullName, ret);
+                {
+                    System.IntPtr myos = (System.IntPtr)ret;
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+                }
+            }
+
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtTypeFullName));
+        return ret;
+    }
+
+    public static void DeleteProperty(CDotNetProperty* i)
+    {
+        CDotNetProperty* pt;
+
+        pt = (i);
+        if (pt != null)
+            ReleaseProperty(pt, 1);
+    }
+
+    public static void* ReleaseProperty(CDotNetProperty* i, uint delete_flags)
+    {
+        anv(i);
+        if ((delete_flags & 1) != 0) delete((void*)i);
+        return i;
+    }
+
+    public static ushort* GetPropertyName(CDotNetProperty* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtName) != 0)
+        {
+            //  on doit changer szName 
+            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).Name));
+            ddz((CTString*)&i->m_cnameChgtName, ret);
+            {
+                System.IntPtr myos = (System.IntPtr)ret;
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+            }
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtName));
+        return ret;
+    }
+
+    public static ushort* GetPropertyTypeName(CDotNetProperty* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtType) != 0)
+        {
+            //  on doit changer szName 
+            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).PropertyType.Name));
+            ddz((CTString*)&i->m_cnameChgtType, ret);
+            {
+                System.IntPtr myos = (System.IntPtr)ret;
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+            }
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtType));
+        return ret;
+    }
+
+    public static ushort* GetPropertyTypeFullName(CDotNetProperty* i)
+    {
+        ushort* ret;
+
+        if (atv((CTString*)&i->m_cnameChgtTypeFullName) != 0)
+        {
+            //  on doit changer szName 
+            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).PropertyType.FullName));
+            ddz((CTString*)&i->m_cnameChgtTypeFullName, ret);
+            {
+                System.IntPtr myos = (System.IntPtr)ret;
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
+            }
+        }
+        ret = (atu((CTString*)&i->m_cnameChgtTypeFullName));
+        return ret;
+    }
+
+    public static int CanReadProperty(CDotNetProperty* i)
+    {
+        bool v = PropertyFromHandle((bv*)&i->m_phPropertyInfo).CanRead;
+        return v ? 1 : 0;
+    }
+
+    public static int CanWriteProperty(CDotNetProperty* i)
+    {
+        bool v = PropertyFromHandle((bv*)&i->m_phPropertyInfo).CanWrite;
+        return v ? 1 : 0;
+    }
+
+    public static ConstructorInfo GetConstructorInfo(CDotNetConstructor* i)
+    {
+        return aqm((r*)&i->m_pphConstructor);
+    }
+
+    public static ushort* GetTypeFullName(CDotNetType* i)
+    {
+        ushort* ret;
+
+        if (azf((c*)&i->m_csChgtFullName) != 0)
+        {
+            //  on doit changer szName 
+            aoq((c*)&i->m_csChgtFullName, akf((bd*)&i->m_ptTypeEncapsule));
+        }
+        ret = (azg((c*)&i->m_csChgtFullName));
+        return ret;
+    }
+
+    public static ushort* GetTypeNamespace(CDotNetType* i)
+    {
+        ushort* ret;
+
+        if ((*(int*)&i->m_bNamespaceValide) == 0)
+        {
+            arp((CTString*)&i->m_cnameChgtNamespace, TypeFromHandle((bd*)&i->m_ptTypeEncapsule).Namespace);
+
+            (*(int*)&i->m_bNamespaceValide) = 1;
+        }
+        ret = (atz((CTString*)&i->m_cnameChgtNamespace));
+        return ret;
+    }
+
+    public static int GetTypeAssemblyNames(CDotNetType* i, c* pcsAssemblyName, c* pcsAssemblyFullName)
+    {
+        Assembly pgcAssemB;
+        AssemblyName pgcAssemN;
+
+        pgcAssemB = (TypeFromHandle((bd*)&i->m_ptTypeEncapsule)).Assembly;
+        pgcAssemN = pgcAssemB.GetName();
+
+        arp(pcsAssemblyName, pgcAssemN.Name);
+        arp(pcsAssemblyFullName, pgcAssemB.FullName);
+
+        return 1;
+    }
+
+    public static MethodInfo[] GetTypeMethods(CDotNetType* i)
+    {
+        if (aql((bx*)&i->m_tabMethode) == null)
+        {
+            aqk((bx*)&i->m_tabMethode,
+                TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy));
+        }
+        MethodInfo[] ret = (aql((bx*)&i->m_tabMethode));
+        return ret;
+    }
+
+    public static int GetTypeFieldCount(CDotNetType* i)
+    {
+        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
+        return v;
+    }
+
+    public static int GetTypePropertyCount(CDotNetType* i)
+    {
+        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetProperties(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
+        return v;
+    }
+
+    public static int GetTypeMethodCount(CDotNetType* i)
+    {
+        int nNbMethodes; MethodInfo[] pgcMethodeTab = null;
+        pgcMethodeTab = GetTypeMethods(i);
+        nNbMethodes = (pgcMethodeTab).Length;
+
+        return nNbMethodes;
+    }
+
+    public static int GetTypeConstructorCount(CDotNetType* i)
+    {
+        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
+        return v;
+    }
+
+    public static int IsTypePublic(CDotNetType* i)
+    {
+        bool v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).IsPublic;
+        return v ? 1 : 0;
+    }
+
+    public static int GetTypeNestedTypeCount(CDotNetType* i)
+    {
+        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetNestedTypes().Length;
+        return v;
+    }
+
+    public static MethodInfo FindMethod(CDotNetType* i, STMethodeDotNet* pstMethode, System.Type[] tabTypeParametre, STOperationDotNet* pstOperation)
+    {
+        MethodInfo pgcMethodeInfo = null;
+        pgcMethodeInfo = apk(i, pstMethode, tabTypeParametre, pstOperation);
+
+        MethodInfo ret;
+        if (pgcMethodeInfo != null)
+            ret = (pgcMethodeInfo);
+        else
+            ret = (apl(i, (pstMethode->m_pszNomMethode), tabTypeParametre, *(int*)&pstMethode->m_nNbParam, pstOperation));
+
+        return ret;
+    }
+
+    public static int GetTypeSeparatorIndex(ushort* pszType)
+    {
+        int ind; int num;
+        num = 0;
+
+        for (ind = 0; *(pszType + ind) != 0; ind++)
+        {
+            switch ((*(pszType + ind)))
+            {
+                case '[':
+
+                    num++;
+
+                    break;
+
+                case ']':
+
+                    num--;
+
+                    break;
+
+                case ',':
+
+                    if (num == 0) return ind;
+                    break;
+            }
+
+        }
+
+        return (ind);
+    }
+
+    public static MethodInfo FindMethodFromStack(CDotNetType* i, ushort* pszNomMethode, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
+    {
+        System.Type[] pgcTypeTab; MethodInfo pgcMethodeEncapsule = null;
+        pgcTypeTab = GetStackTypes(i, pclPile, nNbParamPile, pstOperation);
+
+        pgcMethodeEncapsule = apl(i, pszNomMethode, pgcTypeTab, nNbParamPile, pstOperation);
+
+        return pgcMethodeEncapsule;
+    }
+
+    public static object CreateInstance(CDotNetType* i, ConstructorInfo pclConstructorInfo, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
+    {
+        object[] args;
+        object ret = null;
+        System.Reflection.ParameterInfo[] tabParam;
+
+        tabParam = pclConstructorInfo.GetParameters();
+
+        args = ExtractArguments(pclPile, nNbParamPile, tabParam, pstOperation);
+
+        if ((nNbParamPile > 0) && (args == null))
+        {
+            ret = null;
+        }
+        else
+        {
+
+            ret = pclConstructorInfo.Invoke(args);
+        }
+
+        return ret;
+    }
+
+    public static object CreateInstance(CDotNetType* i, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
+    {
+        object ret = null;
+        ConstructorInfo pclConstructorInfo = null;
+
+        pclConstructorInfo = apr(i, pclPile, nNbParamPile, pstOperation);
+
+        if (pclConstructorInfo == null)
+            ret = null;
+        else
+            ret = CreateInstance(i, pclConstructorInfo, pclPile, nNbParamPile, pstOperation);
+
+        return ret;
+    }
+
+    public static int StaticArrayGet(CDotNetType* i, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        return apu(i, null, pszNom, pclPile, nDimension, pnTabDimension, pstOperation);
+    }
+
+    public static int StaticArraySet(CDotNetType* i, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        return apx(i, null, pszNom, pclPile, nDimension, pnTabDimension, pstOperation);
+    }
+
+    public static object[] ExtractArguments(CSLevel* pclPile, int nNbVar, System.Reflection.ParameterInfo[] gcTabTypes, STOperationDotNet* pstOperation)
+    {
+        object[] gcTabObjetOUT = null;
+        object pgcTemp = null;
+
+        // on alloue le tableau d'objets destine a recevoir les parametres 
+        gcTabObjetOUT = new object[nNbVar];
+
+        if (gcTabTypes != null)
+        {
+            for (int i = 0; i < nNbVar; i++)
+            {
+                pgcTemp = null;
+                if (ExtractArgument(ref pgcTemp,
+                        (pclPile - ((nNbVar - i - 1) + 1)),
+                        // recuperer le bon type a l'arrive
+                        gcTabTypes[i].ParameterType,
+                        pstOperation) == 0)
+                {
+                    return null;
+                }
+
+                // on ajoute le nouvel argument a la liste des arguments
+                gcTabObjetOUT[i] = pgcTemp;
+            }
+        }
+        else
+        {
+            for (int i = 0; i < nNbVar; i++)
+            {
+                pgcTemp = null;
+                if (ExtractArgument(ref pgcTemp,
+                        (pclPile - ((nNbVar - i - 1) + 1)), null, pstOperation) == 0)
+                {
+                    return null;
+                }
+
+                // on ajoute le nouvel argument a la liste des arguments
+                gcTabObjetOUT[i] = pgcTemp;
+
+            }
+        }
+
+
+        return gcTabObjetOUT;
+    }
+
+    public static int ExtractArgument(ref object ppObjectOUT,
+                            CSLevel* pclNiveauPile,
+                            System.Type pgcTypeVoulu,
+                            STOperationDotNet* pstOperation)
+    {
+        int bRetColl;
+
+        // Si le type  JavaScript est d'un type commun :
+        if (azb((CTypeCommun*)&pclNiveauPile->m_clTypeCommun) != 0)
+        {
+            ppObjectOUT = null;
+            bRetColl = 1;
+        }
+        else
+        {
+            if (ayh(pclNiveauPile) == DotNetElementClassId)
+            {
+
+                bRetColl = aqe(
+                        ref ppObjectOUT,
+                        pclNiveauPile->mIdInstObjet,
+                        pgcTypeVoulu,
+                        pstOperation);
+            }
+            else
+            {
+
+                bRetColl = aqf(ref ppObjectOUT, pclNiveauPile, pgcTypeVoulu, pstOperation);
+            }
+
+        }
+
+        return bRetColl;
+
+    }
+
+    public static System.Type[] GetStackTypes(CDotNetType* i, CSLevel* pclPile, int nNbVar, STOperationDotNet* pstOperation)
+    {
+        int nbi; System.Type pgcType = null;
+
+        System.Type[] pgcTypeTabOUT;
+        pgcTypeTabOUT = new System.Type[nNbVar];
+
+        System.Type[] ret;
+        for (nbi = 0; nbi < nNbVar; nbi++)
+        {
+
+            pgcType = GetStackType(i,
+                (pclPile - ((nNbVar - nbi - 1) + 1)), pstOperation);
+
+            if (pgcType == null)
+            {
+                ret = null;
+                return ret;
+            }
+
+            pgcTypeTabOUT[nbi] = pgcType;
+        }
+
+        ret = pgcTypeTabOUT;
+        return ret;
+    }
+
+    public static System.Type GetStackType(CDotNetType* i, CSLevel* pclPile, STOperationDotNet* pstOperation)
+    {
+        object gcObj = null;
+        System.Type ret;
+        if (azb((CTypeCommun*)&pclPile->m_clTypeCommun) != 0)
+        {
+            ret = typeof(object);
+        }
+        else
+        {
+            ushort nIdPile = (ayh(pclPile));
+
+            if (nIdPile == DotNetElementClassId)
+            {
+                gcObj = null;
+                if (aqe(ref gcObj, pclPile->mIdInstObjet, null /* type inconnu*/, pstOperation) == 0)
+                {
+                    ret = null;
+                }
+                else
+                {
+                    if (gcObj == null)
+                    {
+                        ret = null;
+                    }
+                    else
+                    {
+                        ret = (gcObj).GetType();
+                    }
+                }
+            }
+            else
+            {
+                ret = arv(nIdPile);
+            }
+        }
+
+        return ret;
+    }
+}
