@@ -108,5 +108,78 @@ namespace WL
         {
             GC.SuppressFinalize(this);
         }
+
+        public static unsafe int nInitWDL(string psVM, string psWDL, int nFlags, int nLanguage)
+        {
+            return nRunWDL(psVM, psWDL, nFlags, nLanguage, null);
+        }
+
+        public static unsafe int nRunWDL(string psVM, string psWDL, int nFlags, int nLanguage, string psWDP)
+        {
+            IVMExterne* piVM;
+            int nResult = Module1.VMStart(&piVM, psVM, psWDL, psWDP);
+            Module1.gpclAccesVM = piVM;
+            if (nResult == 0)
+            {
+                xThrowVMError();
+            }
+            return nResult;
+        }
+
+        public unsafe void AlloueInstance(int nContext, string psClasse)
+        {
+            m_nContext = nContext;
+            m_pClassInstance = Module1.VMAllocateInstance(Module1.gpclAccesVM, nContext, psClasse);
+            if (m_pClassInstance == 0)
+            {
+                xThrowVMError();
+            }
+        }
+
+        public static unsafe void AddParam(object oVal)
+        {
+            CSLevel* pclNiveau = Module1.VMAddParameter(Module1.gpclAccesVM);
+            ushort nType = Module1.arx(oVal, oVal == null ? typeof(object) : oVal.GetType(), Module1.gpclAccesVM, Module1.VMError(Module1.gpclAccesVM), pclNiveau, &pclNiveau->m_bSpecial);
+            Module1.SetCommonType(&pclNiveau->m_clTypeCommun, nType);
+        }
+
+        public static unsafe object pGetReturnedValue(Type pType)
+        {
+            object oVal = null;
+            STOperationDotNet stOperation = new STOperationDotNet { m_piVM = (int)Module1.gpclAccesVM, m_pclErreur = (int)Module1.VMError(Module1.gpclAccesVM) };
+            if (Module1.ExtractArgument(ref oVal, Module1.VMReturnedValue(Module1.gpclAccesVM), pType, &stOperation) == 0)
+            {
+                xThrowVMError();
+            }
+            return oVal;
+        }
+
+        public static void GetMembreStatique(int nContext, string sClasse, string sMembre)
+        {
+            xMembre(sClasse, sMembre, 0);
+        }
+
+        public static void SetMembreStatique(int nContext, string sClasse, string sMembre)
+        {
+            xMembre(sClasse, sMembre, 1);
+        }
+
+        public static void GetVariableCollection(int nContext, string sCollection, string sVariable)
+        {
+            xMembre(sCollection, sVariable, 0);
+        }
+
+        public static void SetVariableCollection(int nContext, string sCollection, string sVariable)
+        {
+            xMembre(sCollection, sVariable, 1);
+        }
+
+        private static unsafe void xMembre(string sClasse, string sMembre, int bSet)
+        {
+            if (Module1.VMMember(Module1.gpclAccesVM, sClasse, sMembre, bSet) == 0)
+            {
+                xThrowVMError();
+            }
+        }
     }
 }

@@ -18,61 +18,7 @@ internal partial class Module1
 	public static extern unsafe int azo(c* p0, ushort* p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int azo(c* p0, ushort* p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void arf(CXError* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgl(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgm(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgn(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgo(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgp(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgq(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgr(CDateTimeBase* p0, int p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void bgs(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgt(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgu(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgv(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgw(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgx(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgy(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bgz(CDateTimeBase* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bhc(CWLCommunArray* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int* bhd(CWLCommunArray* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int bhz(b* p0, sbyte* p1);
@@ -118,7 +64,7 @@ internal partial class Module1
 
 	public static unsafe ushort* aqn(CDotNetStream* i)
 	{
-		ushort* result = atu((CTString*)((byte*)i + 16));
+		ushort* result = StringGet((CTString*)((byte*)i + 16));
 		return result;
 	}
 
@@ -283,7 +229,7 @@ internal partial class Module1
 		ushort* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalUni(clIn);
 		ptr = (ushort*)(void*)num;
-		aya(clOut, ptr);
+		StringAssign(clOut, ptr);
 		IntPtr hglobal = new IntPtr(ptr);
 		Marshal.FreeHGlobal(hglobal);
 	}
@@ -469,5 +415,161 @@ internal partial class Module1
 		Array result = null;
 		result = pNetObject as Array;
 		return result;
+	}
+
+	public static void arf(uint nErreur)
+	{
+		throw new Exception("WL error " + nErreur);
+	}
+
+	public static unsafe void gInitModule()
+	{
+		gpclAccesVM = null;
+	}
+
+	// the stream's construct and destruct: +12 the Stream's handle, +16 its name
+	[SpecialName]
+	public static unsafe CDotNetStream* aqr(CDotNetStream* i, Stream t, string sNom)
+	{
+		arb(aqz((cs*)((byte*)i + 12)), t);
+		arp(StringConstruct((CTString*)((byte*)i + 16)), sNom);
+		return i;
+	}
+
+	public static unsafe void aqs(CDotNetStream* i)
+	{
+		ara((cs*)((byte*)i + 12));
+		StringDestruct((CTString*)((byte*)i + 16));
+	}
+
+	public static unsafe void art(Array array, CWLCommunArray* pclWLArray, IVMExterne* piVM, CXError* pclError, Type pgcTypeElt)
+	{
+		int nDimNbr = array.Rank;
+		int* tabDimPosWL = stackalloc int[nDimNbr];
+		int* tabDimStart = stackalloc int[nDimNbr];
+		int* tabDimStop = stackalloc int[nDimNbr];
+		int[] gctabDimPosNet = new int[nDimNbr];
+		for (int num = 0; num < nDimNbr; num++)
+		{
+			tabDimPosWL[num] = 1;
+			tabDimStart[num] = gctabDimPosNet[num] = array.GetLowerBound(num);
+			tabDimStop[num] = array.GetUpperBound(num);
+		}
+		STOperationDotNet stOperation = new STOperationDotNet { m_piVM = (int)piVM, m_pclErreur = (int)pclError };
+		int bSuite = array.Length != 0 ? 1 : 0;
+		while (bSuite != 0)
+		{
+			object obj = null;
+			if (aqf(ref obj, CommunArrayElement(pclWLArray, tabDimPosWL), pgcTypeElt, &stOperation) != 0)
+			{
+				array.SetValue(obj, gctabDimPosNet);
+			}
+			bSuite = ars(nDimNbr, tabDimPosWL, gctabDimPosNet, tabDimStart, tabDimStop);
+		}
+	}
+
+	public static ushort aru(Type pNetType, int bCompatibleAnsi16)
+	{
+		switch (Type.GetTypeCode(pNetType))
+		{
+			case TypeCode.Boolean:
+				return 1;
+			case TypeCode.Byte:
+				return 2;
+			case TypeCode.UInt16:
+				return 3;
+			case TypeCode.UInt32:
+				return 4;
+			case TypeCode.UInt64:
+				return 5;
+			case TypeCode.SByte:
+				return 6;
+			case TypeCode.Int16:
+				return 7;
+			case TypeCode.Int32:
+				return 8;
+			case TypeCode.Int64:
+				return 9;
+			case TypeCode.Single:
+				return 11;
+			case TypeCode.Double:
+				return 12;
+			case TypeCode.Decimal:
+				return 13;
+			case TypeCode.Char:
+				return (ushort)(bCompatibleAnsi16 != 0 ? 17 : 81);
+			case TypeCode.String:
+				return (ushort)(bCompatibleAnsi16 != 0 ? 16 : 110);
+			case TypeCode.DateTime:
+				return 24;
+		}
+		if (pNetType == typeof(IntPtr))
+		{
+			return 15;
+		}
+		if (pNetType == typeof(TimeSpan))
+		{
+			return 27;
+		}
+		return DotNetElementClassId;
+	}
+
+	// the value to the level's value pVal, its WL kind returned: the WL Null for null, 72 when there is no type
+	public static unsafe ushort arx(object pObject, Type pType, IVMExterne* piVM, CXError* pclError, void* pVal, int* pbSpecial)
+	{
+		if ((object)pType == null)
+		{
+			return 72;
+		}
+		*pbSpecial = 0;
+		if (pObject == null)
+		{
+			return TypeNullWL;
+		}
+		ushort num = aru(pObject.GetType(), 0);
+		switch (num)
+		{
+			case 1:
+				*(int*)pVal = (bool)pObject ? 1 : 0;
+				break;
+			case 5:
+				*(ulong*)pVal = (ulong)pObject;
+				break;
+			case 9:
+				*(long*)pVal = (long)pObject;
+				break;
+			case 11:
+				*(float*)pVal = (float)pObject;
+				break;
+			case 12:
+				*(double*)pVal = (double)pObject;
+				break;
+			case 13:
+				return ark(pVal, (decimal)pObject, piVM);
+			case 15:
+				*(int*)pVal = ((IntPtr)pObject).ToInt32();
+				break;
+			case 81:
+				*(int*)pVal = (char)pObject;
+				break;
+			case 110:
+				arp(StringConstruct((CTString*)pVal), (string)pObject);
+				break;
+			case 24:
+				DateTime dateTime = asa(pObject);
+				arn((CDateTime*)pVal, ref dateTime);
+				break;
+			case 27:
+				*(long*)pVal = ((TimeSpan)pObject).Ticks;
+				break;
+			case DotNetElementClassId:
+				*(int*)pVal = (int)amb(pObject);
+				*pbSpecial = 1;
+				break;
+			default:
+				*(int*)pVal = unchecked((int)Convert.ToInt64(pObject));
+				break;
+		}
+		return num;
 	}
 }

@@ -235,12 +235,12 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtFoncName) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtFoncName) != 0)
         {
             {
                 //  on doit changer szName 
                 ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)&i->m_phMethode).ReturnType.FullName));
-                ddz((CTString*)&i->m_cnameChgtFoncName, ret);
+                StringAssign((CTString*)&i->m_cnameChgtFoncName, ret);
                 {
                     System.IntPtr myos = (System.IntPtr)ret;
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
@@ -248,7 +248,7 @@ unsafe partial class Module1
             }
 
         }
-        ret = atu((CTString*)&i->m_cnameChgtFoncName);
+        ret = StringGet((CTString*)&i->m_cnameChgtFoncName);
         return ret;
     }
 
@@ -341,7 +341,7 @@ unsafe partial class Module1
 
     public static void ExceptionAddRef(CDotNetException* i)
     {
-        avm((CAddRefRelease*)(((byte*)(i)) - 8));
+        AddRefReleaseAddRef((CAddRefRelease*)(((byte*)(i)) - 8));
     }
 
     public static void ExceptionRelease(CDotNetException* i)
@@ -391,12 +391,12 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtName) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
             arp((CTString*)&i->m_cnameChgtName, ModuleFromHandle((bs*)&i->m_phModule).Name);
         }
-        ret = (atu((CTString*)&i->m_cnameChgtName));
+        ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
     }
 
@@ -420,12 +420,12 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtName) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             {
                 //  on doit changer szName 
                 ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((bt*)&i->m_pDotNetParameter).Name));
-                ddz((CTString*)&i->m_cnameChgtName, ret);
+                StringAssign((CTString*)&i->m_cnameChgtName, ret);
                 {
                     System.IntPtr myos = (System.IntPtr)ret;
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
@@ -433,7 +433,7 @@ unsafe partial class Module1
             }
 
         }
-        ret = (atu((CTString*)&i->m_cnameChgtName));
+        ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
     }
 
@@ -441,13 +441,13 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtType) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtType) != 0)
         {
             {
                 System.Type pgcType = ParameterFromHandle((bt*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
                 ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.Name));
-                ddz((CTString*)&i->m_cnameChgtType, ret);
+                StringAssign((CTString*)&i->m_cnameChgtType, ret);
                 {
                     System.IntPtr myos = (System.IntPtr)ret;
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
@@ -455,7 +455,7 @@ unsafe partial class Module1
             }
 
         }
-        ret = (atu((CTString*)&i->m_cnameChgtType));
+        ret = (StringGet((CTString*)&i->m_cnameChgtType));
         return ret;
     }
 
@@ -463,13 +463,13 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtTypeFullName) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtTypeFullName) != 0)
         {
             {
                 System.Type pgcType = ParameterFromHandle((bt*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
                 ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.FullName));
-                ddz((CTString*)&i->m_cnameChgtTypeFullName, ret);
+                StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
                 {
                     System.IntPtr myos = (System.IntPtr)ret;
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
@@ -477,7 +477,7 @@ unsafe partial class Module1
             }
 
         }
-        ret = (atu((CTString*)&i->m_cnameChgtTypeFullName));
+        ret = (StringGet((CTString*)&i->m_cnameChgtTypeFullName));
         return ret;
     }
 
@@ -501,17 +501,17 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtName) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
             ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).Name));
-            ddz((CTString*)&i->m_cnameChgtName, ret);
+            StringAssign((CTString*)&i->m_cnameChgtName, ret);
             {
                 System.IntPtr myos = (System.IntPtr)ret;
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
             }
         }
-        ret = (atu((CTString*)&i->m_cnameChgtName));
+        ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
     }
 
@@ -519,17 +519,17 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtType) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtType) != 0)
         {
             //  on doit changer szName 
             ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).PropertyType.Name));
-            ddz((CTString*)&i->m_cnameChgtType, ret);
+            StringAssign((CTString*)&i->m_cnameChgtType, ret);
             {
                 System.IntPtr myos = (System.IntPtr)ret;
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
             }
         }
-        ret = (atu((CTString*)&i->m_cnameChgtType));
+        ret = (StringGet((CTString*)&i->m_cnameChgtType));
         return ret;
     }
 
@@ -537,17 +537,17 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (atv((CTString*)&i->m_cnameChgtTypeFullName) != 0)
+        if (StringIsEmpty((CTString*)&i->m_cnameChgtTypeFullName) != 0)
         {
             //  on doit changer szName 
             ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).PropertyType.FullName));
-            ddz((CTString*)&i->m_cnameChgtTypeFullName, ret);
+            StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
             {
                 System.IntPtr myos = (System.IntPtr)ret;
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
             }
         }
-        ret = (atu((CTString*)&i->m_cnameChgtTypeFullName));
+        ret = (StringGet((CTString*)&i->m_cnameChgtTypeFullName));
         return ret;
     }
 
@@ -575,7 +575,7 @@ unsafe partial class Module1
         if (azf((c*)&i->m_csChgtFullName) != 0)
         {
             //  on doit changer szName 
-            aoq((c*)&i->m_csChgtFullName, akf((bd*)&i->m_ptTypeEncapsule));
+            arp((c*)&i->m_csChgtFullName, TypeFromHandle((bd*)&i->m_ptTypeEncapsule).FullName);
         }
         ret = (azg((c*)&i->m_csChgtFullName));
         return ret;
@@ -591,7 +591,7 @@ unsafe partial class Module1
 
             (*(int*)&i->m_bNamespaceValide) = 1;
         }
-        ret = (atz((CTString*)&i->m_cnameChgtNamespace));
+        ret = (StringGet((CTString*)&i->m_cnameChgtNamespace));
         return ret;
     }
 
@@ -912,4 +912,318 @@ unsafe partial class Module1
 
         return ret;
     }
+
+    #region Construction
+    [System.Runtime.CompilerServices.SpecialName]
+    public static CDotNetType* TypeConstruct(CDotNetType* i, System.Type pgcType)
+    {
+        SetTypeHandle(InitTypeHandle((bd*)&i->m_ptTypeEncapsule), pgcType);
+        InitMethodArrayHandle((bx*)&i->m_tabMethode, null);
+        StringConstruct((CTString*)&i->m_csChgtFullName);
+        StringConstruct((CTString*)&i->m_cnameChgtNamespace);
+        *(int*)&i->m_bNamespaceValide = 0;
+        return i;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public static CDotNetProperty* PropertyConstruct(CDotNetProperty* i, PropertyInfo pgcProperty)
+    {
+        SetPropertyHandle(InitPropertyHandle((bv*)&i->m_phPropertyInfo), pgcProperty);
+        StringConstruct((CTString*)&i->m_cnameChgtName);
+        StringConstruct((CTString*)&i->m_cnameChgtType);
+        StringConstruct((CTString*)&i->m_cnameChgtTypeFullName);
+        return i;
+    }
+
+    public static void anv(CDotNetProperty* i)
+    {
+        FreePropertyHandle((bv*)&i->m_phPropertyInfo);
+        StringDestruct((CTString*)&i->m_cnameChgtName);
+        StringDestruct((CTString*)&i->m_cnameChgtType);
+        StringDestruct((CTString*)&i->m_cnameChgtTypeFullName);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public static CDotNetParameter* ParameterConstruct(CDotNetParameter* i, ParameterInfo pgcParameter)
+    {
+        SetParameterHandle(InitParameterHandle((bt*)&i->m_pDotNetParameter), pgcParameter);
+        StringConstruct((CTString*)&i->m_cnameChgtName);
+        StringConstruct((CTString*)&i->m_cnameChgtType);
+        StringConstruct((CTString*)&i->m_cnameChgtTypeFullName);
+        return i;
+    }
+
+    public static void anj(CDotNetParameter* i)
+    {
+        FreeParameterHandle((bt*)&i->m_pDotNetParameter);
+        StringDestruct((CTString*)&i->m_cnameChgtName);
+        StringDestruct((CTString*)&i->m_cnameChgtType);
+        StringDestruct((CTString*)&i->m_cnameChgtTypeFullName);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public static CDotNetModule* ModuleConstruct(CDotNetModule* i, Module pgcModule)
+    {
+        SetModuleHandle(InitModuleHandle((bs*)&i->m_phModule), pgcModule);
+        StringConstruct((CTString*)&i->m_cnameChgtName);
+        return i;
+    }
+
+    public static void amt(CDotNetModule* i)
+    {
+        FreeModuleHandle((bs*)&i->m_phModule);
+        StringDestruct((CTString*)&i->m_cnameChgtName);
+    }
+
+    // the object: +4 its CAddRefRelease, +12 the CDotNetException that the VM sees
+    [System.Runtime.CompilerServices.SpecialName]
+    public static CDotNetException* ExceptionConstruct(System.Exception ex)
+    {
+        byte* pObjet = (byte*)@new((uint)(12 + sizeof(CDotNetException)));
+        CDotNetException* i = (CDotNetException*)(pObjet + 12);
+        SetExceptionHandle(InitExceptionHandle((bq*)&i->m_hException), ex);
+        nint nException = (nint)i;
+        AddRefReleaseConstruct((CAddRefRelease*)(pObjet + 4), () =>
+        {
+            FreeExceptionHandle((bq*)&((CDotNetException*)nException)->m_hException);
+            delete((void*)(nException - 12));
+        });
+        return i;
+    }
+
+    // a .NET object as a reference counted CDotNetInstance: +4 its CAddRefRelease, +12 the object
+    public static IDotNetInstance* amb(object pgcObjet)
+    {
+        CDotNetInstance* pclInstance = (CDotNetInstance*)@new((uint)sizeof(CDotNetInstance));
+        ObjectRootAssign(ObjectRootConstruct((ObjectRoot*)((byte*)pclInstance + 12)), pgcObjet);
+        nint nInstance = (nint)pclInstance;
+        AddRefReleaseConstruct((CAddRefRelease*)((byte*)pclInstance + 4), () =>
+        {
+            ObjectRootDestruct((ObjectRoot*)(nInstance + 12));
+            delete((void*)nInstance);
+        });
+        return (IDotNetInstance*)pclInstance;
+    }
+    #endregion
+
+    #region Resolution
+    // exact: the name and the parameter types
+    public static MethodInfo apk(CDotNetType* i, STMethodeDotNet* pstMethode, System.Type[] tabTypeParametre, STOperationDotNet* pstOperation)
+    {
+        if (tabTypeParametre == null)
+            return null;
+        return TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetMethod(arq(pstMethode->m_pszNomMethode),
+            BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, tabTypeParametre, null);
+    }
+
+    // by name and parameter count: the method whose parameters the arguments fit best
+    public static MethodInfo apl(CDotNetType* i, ushort* pszNomMethode, System.Type[] tabTypeParametre, int nNbParam, STOperationDotNet* pstOperation)
+    {
+        string sNom = arq(pszNomMethode);
+        MethodBase[] tabMethode = System.Array.FindAll(GetTypeMethods(i), m => m.Name == sNom && !m.ContainsGenericParameters);
+        return (MethodInfo)apm(tabMethode, tabTypeParametre, nNbParam);
+    }
+
+    // the constructor that fits the stack's types
+    public static ConstructorInfo apr(CDotNetType* i, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
+    {
+        System.Type[] tabType = GetStackTypes(i, pclPile, nNbParamPile, pstOperation);
+        return (ConstructorInfo)apm(TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetConstructors(), tabType, nNbParamPile);
+    }
+
+    // among tabMethode, the first of those with nNbParam parameters whose types fit tabType best:
+    // 3 the same type, 2 a type it is assigned to, 1 a type it converts to (or any, for an unknown argument)
+    public static MethodBase apm(MethodBase[] tabMethode, System.Type[] tabType, int nNbParam)
+    {
+        MethodBase pgcMeilleure = null;
+        int nMeilleur = -1;
+        foreach (MethodBase pgcMethode in tabMethode)
+        {
+            ParameterInfo[] tabParam = pgcMethode.GetParameters();
+            if (tabParam.Length != nNbParam)
+                continue;
+            int nScore = 0;
+            for (int n = 0; n < nNbParam && nScore >= 0 && tabType != null; n++)
+            {
+                System.Type pgcParam = tabParam[n].ParameterType.IsByRef ? tabParam[n].ParameterType.GetElementType() : tabParam[n].ParameterType;
+                if (pgcParam == tabType[n])
+                    nScore += 3;
+                else if (pgcParam.IsAssignableFrom(tabType[n]))
+                    nScore += 2;
+                else if (tabType[n] == typeof(object) || (typeof(System.IConvertible).IsAssignableFrom(pgcParam) && typeof(System.IConvertible).IsAssignableFrom(tabType[n])))
+                    nScore += 1;
+                else
+                    nScore = -1;
+            }
+            if (nScore > nMeilleur)
+            {
+                pgcMeilleure = pgcMethode;
+                nMeilleur = nScore;
+            }
+        }
+        return pgcMeilleure;
+    }
+    #endregion
+
+    #region Conversion WL -> .NET
+    // a level that holds a .NET instance
+    public static int aqe(ref object ppObjectOUT, int nIdInstance, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
+    {
+        ppObjectOUT = GetInstanceObject((CDotNetInstance*)nIdInstance);
+        return aqg(ref ppObjectOUT, pgcTypeVoulu, pstOperation);
+    }
+
+    // a WL value of any kind of arv, then converted to the wanted type when there is one
+    public static int aqf(ref object ppObjectOUT, CSLevel* pclNiveau, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
+    {
+        if (pgcTypeVoulu != null && pgcTypeVoulu.IsByRef)
+            pgcTypeVoulu = pgcTypeVoulu.GetElementType();
+        switch (ayh(pclNiveau))
+        {
+            case 1: ppObjectOUT = pclNiveau->m_nValeur != 0; break;
+            case 2: ppObjectOUT = (byte)pclNiveau->m_nValeur; break;
+            case 3: ppObjectOUT = (ushort)pclNiveau->m_nValeur; break;
+            case 4: case 14: ppObjectOUT = (uint)pclNiveau->m_nValeur; break;
+            case 5: ppObjectOUT = (ulong)pclNiveau->m_llValeur; break;
+            case 6: ppObjectOUT = (sbyte)pclNiveau->m_nValeur; break;
+            case 7: ppObjectOUT = (short)pclNiveau->m_nValeur; break;
+            case 9: ppObjectOUT = pclNiveau->m_llValeur; break;
+            case 10: ppObjectOUT = pclNiveau->m_cyValeur; break;
+            case 11: ppObjectOUT = pclNiveau->m_fValeur; break;
+            case 12: ppObjectOUT = pclNiveau->m_dValeur; break;
+            case 13: ppObjectOUT = ((IDecimal*)pclNiveau->m_nValeur)->m_dValeur; break;
+            case 15: ppObjectOUT = new System.IntPtr(pclNiveau->m_nValeur); break;
+            case 17: case 81: ppObjectOUT = (char)pclNiveau->m_nValeur; break;
+            case 16: case 18: case 19: case 21: case 22: case 23: case 110: ppObjectOUT = arq(StringGet(&pclNiveau->m_sValeur)); break;
+            case 24: case 25: case 26: case 128: case 129: ppObjectOUT = aro(&pclNiveau->m_clDateHeure); break;
+            case 27: ppObjectOUT = new System.TimeSpan(pclNiveau->m_llValeur); break;
+            case TypeTableauWL:
+                ppObjectOUT = art(pclNiveau->m_pclTableau, (IVMExterne*)pstOperation->m_piVM, (CXError*)pstOperation->m_pclErreur,
+                    pgcTypeVoulu != null && pgcTypeVoulu.IsArray ? pgcTypeVoulu.GetElementType() : null);
+                break;
+            default: ppObjectOUT = pclNiveau->m_nValeur; break;
+        }
+        return aqg(ref ppObjectOUT, pgcTypeVoulu, pstOperation);
+    }
+
+    // the value converted to the wanted type: 0 and the message in the operation's error when it does not convert
+    public static int aqg(ref object ppObjectOUT, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
+    {
+        if (pgcTypeVoulu != null && pgcTypeVoulu.IsByRef)
+            pgcTypeVoulu = pgcTypeVoulu.GetElementType();
+        if (pgcTypeVoulu == null || ppObjectOUT == null || pgcTypeVoulu.IsInstanceOfType(ppObjectOUT))
+            return 1;
+        try
+        {
+            ppObjectOUT = pgcTypeVoulu.IsEnum ? System.Enum.ToObject(pgcTypeVoulu, ppObjectOUT) : System.Convert.ChangeType(ppObjectOUT, pgcTypeVoulu);
+            return 1;
+        }
+        catch (System.Exception ex)
+        {
+            ari((CTString*)pstOperation->m_pclErreur, ex);
+            return 0;
+        }
+    }
+    #endregion
+
+    #region Results
+    // the return value on the stack when one is asked for, and the by-ref parameters written back to their levels
+    public static int amd(ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters, STOperationDotNet* pstOperation, CSLevel* pclPile, int nNbParamPile, int bValeurRetour, object retApp, object[] args, ParameterInfo[] tabParam)
+    {
+        IVMExterne* piVM = (IVMExterne*)pstOperation->m_piVM;
+        CXError* pclErreur = (CXError*)pstOperation->m_pclErreur;
+        for (int n = 0; n < nNbParamPile && n < tabParam.Length; n++)
+        {
+            if (tabParam[n].ParameterType.IsByRef)
+            {
+                CSLevel* pclNiveau = pclPile - (nNbParamPile - n);
+                SetCommonType(&pclNiveau->m_clTypeCommun, arx(args[n], tabParam[n].ParameterType.GetElementType(), piVM, pclErreur, pclNiveau, &pclNiveau->m_bSpecial));
+            }
+        }
+        if (bValeurRetour != 0)
+        {
+            ushort nType = arx(retApp, retApp == null ? typeof(object) : retApp.GetType(), piVM, pclErreur, pclPile, &pclPile->m_bSpecial);
+            SetCommonType(&pclPile->m_clTypeCommun, nType);
+            if (nType == 72)
+                return 0;
+        }
+        return 1;
+    }
+
+    // the exception recorded for the WL thread, with the message "Type.Method(parameters): message" in its error
+    // (pszParameters is the parameter part of the method's key, its ')' included)
+    public static void amc(int nThread, System.Exception ex, ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters)
+    {
+        CThreadVM* pclThread = (CThreadVM*)nThread;
+        System.Exception exCause = (ex is TargetInvocationException && ex.InnerException != null) ? ex.InnerException : ex;
+        if (pclThread->m_pclExceptionDotNet != 0)
+            ExceptionRelease((CDotNetException*)pclThread->m_pclExceptionDotNet);
+        pclThread->m_pclExceptionDotNet = (int)ExceptionConstruct(ex);
+        arp((CTString*)&pclThread->m_clErreur, arq(pszTypeName) + "." + arq(pszMethodName) + "(" + arq(pszParameters) + ": " + exCause.Message);
+    }
+    #endregion
+
+    #region Static arrays
+    // one element of the static array field or property pszNom, at the WL indices (from 1) of pnTabDimension, to the level
+    public static int apu(CDotNetType* i, object gcObj, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        int[] tabIndice;
+        System.Array gcTableau = apv(i, gcObj, pszNom, nDimension, pnTabDimension, pstOperation, out tabIndice);
+        if (gcTableau == null)
+            return 0;
+        object gcValeur;
+        try
+        {
+            gcValeur = gcTableau.GetValue(tabIndice);
+        }
+        catch (System.Exception ex)
+        {
+            ari((CTString*)pstOperation->m_pclErreur, ex);
+            return 0;
+        }
+        ushort nType = arx(gcValeur, gcTableau.GetType().GetElementType(), (IVMExterne*)pstOperation->m_piVM, (CXError*)pstOperation->m_pclErreur, pclPile, &pclPile->m_bSpecial);
+        SetCommonType(&pclPile->m_clTypeCommun, nType);
+        return 1;
+    }
+
+    // the level's value to one element of the static array field or property pszNom
+    public static int apx(CDotNetType* i, object gcObj, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        int[] tabIndice;
+        System.Array gcTableau = apv(i, gcObj, pszNom, nDimension, pnTabDimension, pstOperation, out tabIndice);
+        object gcValeur = null;
+        if (gcTableau == null || ExtractArgument(ref gcValeur, pclPile, gcTableau.GetType().GetElementType(), pstOperation) == 0)
+            return 0;
+        try
+        {
+            gcTableau.SetValue(gcValeur, tabIndice);
+        }
+        catch (System.Exception ex)
+        {
+            ari((CTString*)pstOperation->m_pclErreur, ex);
+            return 0;
+        }
+        return 1;
+    }
+
+    // the array held by the field or property pszNom, and the .NET indices of the WL ones
+    public static System.Array apv(CDotNetType* i, object gcObj, ushort* pszNom, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation, out int[] tabIndice)
+    {
+        System.Type pgcType = TypeFromHandle((bd*)&i->m_ptTypeEncapsule);
+        string sNom = arq(pszNom);
+        BindingFlags eFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+        FieldInfo pgcField = pgcType.GetField(sNom, eFlags);
+        PropertyInfo pgcProperty = pgcField == null ? pgcType.GetProperty(sNom, eFlags) : null;
+        System.Array gcTableau = (pgcField != null ? pgcField.GetValue(gcObj) : pgcProperty?.GetValue(gcObj, null)) as System.Array;
+        tabIndice = new int[nDimension];
+        if (gcTableau == null || gcTableau.Rank != nDimension)
+        {
+            arp((CTString*)pstOperation->m_pclErreur, pgcType.FullName + "." + sNom + " is not an array of " + nDimension + " dimension(s)");
+            return null;
+        }
+        for (int n = 0; n < nDimension; n++)
+            tabIndice[n] = pnTabDimension[n] - 1 + gcTableau.GetLowerBound(n);
+        return gcTableau;
+    }
+    #endregion
 }

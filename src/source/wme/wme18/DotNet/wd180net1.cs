@@ -29,7 +29,7 @@ internal partial class Module1
         {
             reflected = AssemblyRootGet((AssemblyRoot*)((nint)assembly + 4));
             location = reflected.Location;
-            StringSetManaged((CTString*)((nint)assembly + 20), location);
+            arp((CTString*)((nint)assembly + 20), location);
         }
 
         ushort* result = StringGet((CTString*)((nint)assembly + 20));
@@ -43,7 +43,7 @@ internal partial class Module1
         {
             reflected = AssemblyRootGet((AssemblyRoot*)((nint)assembly + 4));
             fullName = reflected.FullName;
-            StringSetManaged((CTString*)((nint)assembly + 12), fullName);
+            arp((CTString*)((nint)assembly + 12), fullName);
         }
 
         ushort* result = StringGet((CTString*)((nint)assembly + 12));
@@ -55,7 +55,7 @@ internal partial class Module1
         if (StringIsEmpty((CTString*)((nint)assembly + 16)) != 0)
         {
             reflected = AssemblyRootGet((AssemblyRoot*)((nint)assembly + 4));
-            StringSetManaged((CTString*)((nint)assembly + 16), reflected.ImageRuntimeVersion);
+            arp((CTString*)((nint)assembly + 16), reflected.ImageRuntimeVersion);
         }
 
         ushort* result = StringGet((CTString*)((nint)assembly + 16));
@@ -165,7 +165,7 @@ internal partial class Module1
     }
     public static unsafe void SetConstructorKey(CDotNetConstructor* constructor, ushort* pszKey)
     {
-        StringSet((CTString*)((nint)constructor + 8), pszKey);
+        StringAssign((CTString*)((nint)constructor + 8), pszKey);
         int position = StringFind((CTString*)((nint)constructor + 8), 40);
         *(int*)((nint)constructor + 12) = (int)((nint)StringBuffer((CTString*)((nint)constructor + 8)) + (position + 1) * 2);
     }
@@ -280,7 +280,7 @@ internal partial class Module1
     {
         ushort type;
         CDotNetInstance* instance = (CDotNetInstance*)piObjet;
-        type = ConvertObjectToLevel(GetInstanceObject(instance), *(int*)((nint)pstOperation + 4), *(int*)((nint)pstOperation + 8), (void*)pclPile, (int*)((nint)pclPile + 28));
+        type = arx(GetInstanceObject(instance), (IVMExterne*)*(int*)((nint)pstOperation + 4), (CXError*)*(int*)((nint)pstOperation + 8), (void*)pclPile, (int*)((nint)pclPile + 28));
         SetCommonType((CTypeCommun*)((nint)pclPile + 20), type);
         int result;
         if (type != 72)
@@ -478,7 +478,7 @@ internal partial class Module1
     public static unsafe int FinderAddDirectory(CDotNetFinder* finder, ushort* pszDir)
     {
         string directory = null;
-        directory = ToManagedString(pszDir);
+        directory = arq(pszDir);
         FinderScanDirectory(finder, directory, false, true);
         int result = 1;
         return result;
@@ -493,7 +493,7 @@ internal partial class Module1
     }
     public static unsafe CDotNetFinder.CAssemblyInfo** AssemblyInfoArrayAt(AssemblyInfoArray* array, int nIndice)
     {
-        int address = *(int*)((nint)array + 24) + nIndice * 4;
+        int address = *(int*)((nint)array + 24) + nIndice * sizeof(void*);
         return (CDotNetFinder.CAssemblyInfo**)address;
     }
     public static unsafe int ReleaseInstanceObject(CDotNetInstance* instance, STOperationDotNet* pstOperation)
@@ -545,7 +545,7 @@ internal partial class Module1
             }
         }
 
-        BufferArrayCount((CTableauDeBuffer*)((nint)loader + 32));
+        BufferArrayRemoveAll((CTableauDeBuffer*)((nint)loader + 32));
         int assemblyCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 4));
         for (int index = 0; index < assemblyCount; index = index + 1)
         {
@@ -612,7 +612,7 @@ internal partial class Module1
     }
     public static unsafe CDotNetAssembly** AssemblyArrayAt(AssemblyArray* array, int nIndice)
     {
-        int address = *(int*)((nint)array + 24) + nIndice * 4;
+        int address = *(int*)((nint)array + 24) + nIndice * sizeof(void*);
         return (CDotNetAssembly**)address;
     }
     public static unsafe void AssemblyNameArrayAdd(AssemblyNameArray* array, CDotNetLoader.STNomAssemblage** Element)
@@ -621,7 +621,7 @@ internal partial class Module1
     }
     public static unsafe CDotNetLoader.STNomAssemblage** AssemblyNameArrayAt(AssemblyNameArray* array, int nIndice)
     {
-        int address = *(int*)((nint)array + 24) + nIndice * 4;
+        int address = *(int*)((nint)array + 24) + nIndice * sizeof(void*);
         return (CDotNetLoader.STNomAssemblage**)address;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -707,7 +707,7 @@ internal partial class Module1
     }
     public static unsafe void SetMethodKey(CDotNetMethod* method, ushort* pszKey)
     {
-        StringSet((CTString*)((nint)method + 20), pszKey);
+        StringAssign((CTString*)((nint)method + 20), pszKey);
         int position = StringFind((CTString*)((nint)method + 20), 40);
         *(int*)((nint)method + 24) = (int)((nint)StringBuffer((CTString*)((nint)method + 20)) + (position + 1) * 2);
     }
@@ -716,7 +716,7 @@ internal partial class Module1
         if (StringIsEmpty((CTString*)((nint)method + 8)) != 0)
         {
             ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodRootGet((MethodInfoRoot*)((nint)method + 4)).Name);
+            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)((nint)method + 4)).Name);
             buffer = allocated;
             text = (ushort*)((System.IntPtr)buffer).ToPointer();
             StringAssign((CTString*)((nint)method + 8), text);
@@ -732,7 +732,7 @@ internal partial class Module1
         if (StringIsEmpty((CTString*)((nint)method + 12)) != 0)
         {
             ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodRootGet((MethodInfoRoot*)((nint)method + 4)).ReturnType.Name);
+            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)((nint)method + 4)).ReturnType.Name);
             buffer = allocated;
             text = (ushort*)((System.IntPtr)buffer).ToPointer();
             StringAssign((CTString*)((nint)method + 12), text);
@@ -742,5 +742,286 @@ internal partial class Module1
 
         ushort* result = StringGet((CTString*)((nint)method + 12));
         return result;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetLoader* LoaderConstruct(CDotNetLoader* loader)
+    {
+        BufferArrayConstruct((CTableauDeBuffer*)((nint)loader + 4), sizeof(void*));
+        BufferArrayConstruct((CTableauDeBuffer*)((nint)loader + 32), sizeof(void*));
+        return loader;
+    }
+    // 1: from a file path, 2: from a full display name, 3: from a partial name
+    public static unsafe CDotNetAssembly* DoLoadAssembly1(CDotNetLoader* loader, ushort* pszFileName, CXError* pclErreur)
+    {
+        return DoLoadAssembly(loader, pszFileName, pclErreur, System.Reflection.Assembly.LoadFrom);
+    }
+    public static unsafe CDotNetAssembly* DoLoadAssembly2(CDotNetLoader* loader, ushort* pszFileName, CXError* pclErreur)
+    {
+        return DoLoadAssembly(loader, pszFileName, pclErreur, System.Reflection.Assembly.Load);
+    }
+    public static unsafe CDotNetAssembly* DoLoadAssembly3(CDotNetLoader* loader, ushort* pszFileName, CXError* pclErreur)
+    {
+#pragma warning disable 618
+        return DoLoadAssembly(loader, pszFileName, pclErreur, System.Reflection.Assembly.LoadWithPartialName);
+#pragma warning restore 618
+    }
+    public static unsafe CDotNetAssembly* DoLoadAssembly(CDotNetLoader* loader, ushort* pszFileName, CXError* pclErreur, System.Func<string, System.Reflection.Assembly> load)
+    {
+        System.Reflection.Assembly reflected;
+        try
+        {
+            reflected = load(arq(pszFileName));
+            if (reflected == null)
+            {
+                throw new System.IO.FileNotFoundException("Could not load assembly '" + arq(pszFileName) + "'.");
+            }
+        }
+        catch (System.Exception ex)
+        {
+            ari((CTString*)pclErreur, ex);
+            return null;
+        }
+
+        CDotNetAssembly* assembly = AssemblyConstruct((CDotNetAssembly*)@new((uint)sizeof(CDotNetAssembly)), reflected, pszFileName);
+        AssemblyArrayAdd((AssemblyArray*)((nint)loader + 4), &assembly);
+        CDotNetLoader.STNomAssemblage* name = AssemblyNameConstruct((CDotNetLoader.STNomAssemblage*)@new((uint)sizeof(CDotNetLoader.STNomAssemblage)));
+        StringAssign((CTString*)name, pszFileName);
+        AssemblyNameArrayAdd((AssemblyNameArray*)((nint)loader + 32), &name);
+        return assembly;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetAssembly* AssemblyConstruct(CDotNetAssembly* assembly, System.Reflection.Assembly value, ushort* pszStoredName)
+    {
+        AssemblyRootAssign(AssemblyRootConstruct((AssemblyRoot*)((nint)assembly + 4)), value);
+        for (int offset = 12; offset <= 24; offset = offset + 4)
+        {
+            StringConstruct((CTString*)((nint)assembly + offset));
+        }
+
+        StringAssign((CTString*)((nint)assembly + 24), pszStoredName);
+        return assembly;
+    }
+    public static unsafe void AssemblyDestructor(CDotNetAssembly* assembly)
+    {
+        AssemblyRootDestruct((AssemblyRoot*)((nint)assembly + 4));
+        for (int offset = 12; offset <= 24; offset = offset + 4)
+        {
+            StringDestruct((CTString*)((nint)assembly + offset));
+        }
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetFinder* FinderConstruct(CDotNetFinder* finder)
+    {
+        BufferArrayConstruct((CTableauDeBuffer*)((nint)finder + 4), sizeof(void*));
+        return finder;
+    }
+    // not recursive, and only the files that are .NET assemblies; their path and version are read on first use
+    public static unsafe void FinderScanDirectory(CDotNetFinder* finder, string directory, bool recursive, bool assembliesOnly)
+    {
+        foreach (string file in System.IO.Directory.GetFiles(directory))
+        {
+            System.Reflection.AssemblyName assemblyName;
+            try
+            {
+                assemblyName = System.Reflection.AssemblyName.GetAssemblyName(file);
+            }
+            catch (System.BadImageFormatException)
+            {
+                continue;
+            }
+
+            CDotNetFinder.CAssemblyInfo* info = (CDotNetFinder.CAssemblyInfo*)@new((uint)sizeof(CDotNetFinder.CAssemblyInfo));
+            arp(StringConstruct((CTString*)info), assemblyName.Name);
+            arp(StringConstruct((CTString*)((nint)info + 4)), file);
+            *(int*)((nint)info + 8) = -1;
+            AssemblyInfoArrayAdd((AssemblyInfoArray*)((nint)finder + 4), &info);
+        }
+    }
+    public static unsafe void EnsureAssemblyInfoLoaded(CDotNetFinder.CAssemblyInfo* info)
+    {
+        if (*(int*)((nint)info + 8) == -1)
+        {
+            string path = System.IO.Path.GetFullPath(arq(StringGet((CTString*)((nint)info + 4))));
+            System.Version version = System.Reflection.AssemblyName.GetAssemblyName(path).Version;
+            arp((CTString*)((nint)info + 4), path);
+            *(int*)((nint)info + 8) = version.Major;
+            *(int*)((nint)info + 12) = version.Minor;
+            *(int*)((nint)info + 16) = version.Build;
+            *(int*)((nint)info + 20) = version.Revision;
+        }
+    }
+    public static unsafe void AssemblyInfoDestructor(CDotNetFinder.CAssemblyInfo* info)
+    {
+        StringDestruct((CTString*)info);
+        StringDestruct((CTString*)((nint)info + 4));
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetMethod* MethodConstruct(CDotNetMethod* method, System.Reflection.MethodInfo value)
+    {
+        SetMethodHandle(InitMethodHandle((bp*)((nint)method + 4)), value);
+        for (int offset = 8; offset <= 20; offset = offset + 4)
+        {
+            StringConstruct((CTString*)((nint)method + offset));
+        }
+
+        arp((CTString*)((nint)method + 20), MemberKey(value));
+        SetMethodKey(method, StringGet((CTString*)((nint)method + 20)));
+        return method;
+    }
+    public static unsafe void MethodDestructor(CDotNetMethod* method)
+    {
+        FreeMethodHandle((bp*)((nint)method + 4));
+        for (int offset = 8; offset <= 20; offset = offset + 4)
+        {
+            StringDestruct((CTString*)((nint)method + offset));
+        }
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetConstructor* ConstructorConstruct(CDotNetConstructor* constructor, System.Reflection.ConstructorInfo value)
+    {
+        ConstructorRootAssign(ConstructorRootConstruct((ConstructorInfoRoot*)((nint)constructor + 4)), value);
+        StringConstruct((CTString*)((nint)constructor + 8));
+        arp((CTString*)((nint)constructor + 8), MemberKey(value));
+        SetConstructorKey(constructor, StringGet((CTString*)((nint)constructor + 8)));
+        return constructor;
+    }
+    public static unsafe void ConstructorDestructor(CDotNetConstructor* constructor)
+    {
+        ConstructorRootDestruct((ConstructorInfoRoot*)((nint)constructor + 4));
+        StringDestruct((CTString*)((nint)constructor + 8));
+    }
+    // the key of a method or a constructor: its name, then its parameter types in parentheses
+    public static string MemberKey(System.Reflection.MethodBase member)
+    {
+        string[] types = System.Array.ConvertAll(member.GetParameters(), parameter => parameter.ParameterType.ToString());
+        return member.Name + "(" + string.Join(",", types) + ")";
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetField* FieldConstruct(CDotNetField* field, System.Reflection.FieldInfo value)
+    {
+        FieldRootAssign(FieldRootConstruct((FieldInfoRoot*)((nint)field + 4)), value);
+        for (int offset = 8; offset <= 16; offset = offset + 4)
+        {
+            StringConstruct((CTString*)((nint)field + offset));
+        }
+
+        return field;
+    }
+    public static unsafe void FieldDestructor(CDotNetField* field)
+    {
+        FieldRootDestruct((FieldInfoRoot*)((nint)field + 4));
+        for (int offset = 8; offset <= 16; offset = offset + 4)
+        {
+            StringDestruct((CTString*)((nint)field + offset));
+        }
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe CDotNetExecution* ExecutionConstruct(CDotNetExecution* execution)
+    {
+        *(int*)((nint)execution + 4) = 1;
+        return execution;
+    }
+    // the operators that STOperationDotNet.m_nOperateur names, by their code
+    public static readonly string[] InstanceOperators = { "op_Addition", "op_Subtraction", "op_Multiply", "op_Division", "op_Modulus", "op_Equality", "op_Inequality", "op_LessThan", "op_GreaterThan", "op_LessThanOrEqual", "op_GreaterThanOrEqual", "op_UnaryNegation", "op_Increment", "op_Decrement" };
+    // -1, 0 or 1 as the first is smaller, equal or greater: through IComparable, else op_Equality or Equals (1 when they differ)
+    public static unsafe int InstanceCompare(CDotNetInstance* instance1, CDotNetInstance* instance2)
+    {
+        object value1 = GetInstanceObject(instance1);
+        object value2 = GetInstanceObject(instance2);
+        if (value1 is System.IComparable comparable)
+        {
+            return System.Math.Sign(comparable.CompareTo(value2));
+        }
+
+        System.Reflection.MethodInfo equality = value1.GetType().GetMethod("op_Equality", new[] { value1.GetType(), value2.GetType() });
+        bool equal = equality != null ? (bool)equality.Invoke(null, new[] { value1, value2 }) : value1.Equals(value2);
+        return equal ? 0 : 1;
+    }
+    // 1: object1 operator object2, the result a new instance
+    public static unsafe CDotNetInstance* InstanceBinaryOperation1(CDotNetInstance* instance1, CDotNetInstance* instance2, STOperationDotNet* pstOperation)
+    {
+        return InstanceResult(InstanceOperation(pstOperation, GetInstanceObject(instance1), GetInstanceObject(instance2)));
+    }
+    // 2: object2 operator object1, the operands in the other order (the WL expression had the second one first)
+    public static unsafe CDotNetInstance* InstanceBinaryOperation2(CDotNetInstance* instance1, CDotNetInstance* instance2, STOperationDotNet* pstOperation)
+    {
+        return InstanceResult(InstanceOperation(pstOperation, GetInstanceObject(instance2), GetInstanceObject(instance1)));
+    }
+    // 3: object1 operator= object2, the result replaces the first instance's object and that instance is returned
+    public static unsafe CDotNetInstance* InstanceBinaryOperation3(CDotNetInstance* instance1, CDotNetInstance* instance2, STOperationDotNet* pstOperation)
+    {
+        object result = InstanceOperation(pstOperation, GetInstanceObject(instance1), GetInstanceObject(instance2));
+        if (result == null)
+        {
+            return null;
+        }
+
+        ObjectRootAssign((ObjectRoot*)((nint)instance1 + 12), result);
+        return (CDotNetInstance*)InstanceAddRef(instance1);
+    }
+    public static unsafe CDotNetInstance* InstanceUnaryOperation(CDotNetInstance* instance, STOperationDotNet* pstOperation)
+    {
+        return InstanceResult(InstanceOperation(pstOperation, GetInstanceObject(instance)));
+    }
+    // object operator *nValeur, the result written back to *nValeur as an integer; 0 when it fails
+    public static unsafe int InstanceIntegerOperation(CDotNetInstance* instance, int* nValeur, STOperationDotNet* pstOperation)
+    {
+        object result = InstanceOperation(pstOperation, GetInstanceObject(instance), *nValeur);
+        if (result == null)
+        {
+            return 0;
+        }
+
+        try
+        {
+            *nValeur = System.Convert.ToInt32(result);
+            return 1;
+        }
+        catch (System.Exception ex)
+        {
+            ari((CTString*)pstOperation->m_pclErreur, ex);
+            return 0;
+        }
+    }
+    public static unsafe CDotNetInstance* InstanceResult(object result)
+    {
+        return result == null ? null : (CDotNetInstance*)amb(result);
+    }
+    // the operator of the operation, of the operands' types, that fits them best (as apm chooses): null and the message in the operation's error when none does
+    public static unsafe object InstanceOperation(STOperationDotNet* pstOperation, params object[] operands)
+    {
+        string name = InstanceOperators[pstOperation->m_nOperateur];
+        System.Type[] types = System.Array.ConvertAll(operands, operand => operand.GetType());
+        System.Collections.Generic.List<System.Reflection.MethodBase> methods = new System.Collections.Generic.List<System.Reflection.MethodBase>();
+        foreach (System.Type type in types)
+        {
+            methods.AddRange(System.Array.FindAll(type.GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static), method => method.Name == name));
+        }
+
+        System.Reflection.MethodBase found = apm(methods.ToArray(), types, operands.Length);
+        if (found == null)
+        {
+            arp((CTString*)pstOperation->m_pclErreur, name + " is not defined for (" + string.Join(", ", (object[])types) + ")");
+            return null;
+        }
+
+        System.Reflection.ParameterInfo[] parameters = found.GetParameters();
+        for (int index = 0; index < operands.Length; index = index + 1)
+        {
+            if (aqg(ref operands[index], parameters[index].ParameterType, pstOperation) == 0)
+            {
+                return null;
+            }
+        }
+
+        try
+        {
+            return found.Invoke(null, operands);
+        }
+        catch (System.Reflection.TargetInvocationException ex)
+        {
+            ari((CTString*)pstOperation->m_pclErreur, ex.InnerException);
+            return null;
+        }
     }
 }
