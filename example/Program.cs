@@ -82,6 +82,8 @@ static unsafe class Program
             if (typeName != null)
                 fixed (char* psz = typeName)
                     Console.WriteLine($"  has {typeName}: {(Module1.AssemblyHasType(assembly, (ushort*)psz) != 0 ? "yes" : "no")}");
+            fixed (char* psz = args[n])
+                Console.WriteLine($"  found again by its name: {(Module1.LoaderFindAssembly(loader, (ushort*)psz) == (IDotNetAssembly*)assembly ? "yes" : "no")}, by its location: {(Module1.LoaderFindPath(loader, Module1.GetAssemblyLocation(assembly)) != 0 ? "yes" : "no")}");
         }
         Console.WriteLine($"{Module1.GetLoaderAssemblyCount(loader)} assembly(ies) loaded");
         Module1.ClearLoader(loader);

@@ -43,4 +43,21 @@ public unsafe class LoaderTests
         Assert.Equal(expected.Message, Module1.ErrorMessage(error));
         Assert.Equal(0, Module1.GetLoaderAssemblyCount(loader));
     }
+
+    [Fact]
+    public void FindsALoadedAssemblyByItsNameAndByItsLocation()
+    {
+        CDotNetLoader* loader = Module1.LoaderConstruct(New<CDotNetLoader>());
+        Load(loader, typeof(Sample).Assembly.Location, New<CXError>());
+        CDotNetAssembly* assembly;
+        fixed (char* psz = "System.Xml")
+        {
+            assembly = (CDotNetAssembly*)Module1.LoadAssembly3(loader, (ushort*)psz, New<CXError>());
+            Assert.True(Module1.LoaderFindAssembly(loader, (ushort*)psz) == (IDotNetAssembly*)assembly);
+            Assert.Equal(0, Module1.LoaderFindPath(loader, (ushort*)psz));
+        }
+        Assert.Equal(1, Module1.LoaderFindPath(loader, Module1.GetAssemblyLocation(assembly)));
+        fixed (char* psz = "System.Data")
+            Assert.True(Module1.LoaderFindAssembly(loader, (ushort*)psz) == null);
+    }
 }

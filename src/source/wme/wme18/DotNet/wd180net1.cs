@@ -599,11 +599,31 @@ internal partial class Module1
     public static unsafe int LoaderFindPath(CDotNetLoader* loader, ushort* pszFullPath)
     {
         int result = 0;
+        int assemblyCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 4));
+        for (int index = 0; index < assemblyCount && result == 0; index = index + 1)
+        {
+            CDotNetAssembly* assembly = *AssemblyArrayAt((AssemblyArray*)((nint)loader + 4), index);
+            if (arq(GetAssemblyLocation(assembly)) == arq(pszFullPath))
+            {
+                result = 1;
+            }
+        }
+
         return result;
     }
     public static unsafe IDotNetAssembly* LoaderFindAssembly(CDotNetLoader* loader, ushort* pszFileName)
     {
         IDotNetAssembly* result = null;
+        int nameCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 32));
+        for (int index = 0; index < nameCount && result == null; index = index + 1)
+        {
+            CDotNetLoader.STNomAssemblage* name = *AssemblyNameArrayAt((AssemblyNameArray*)((nint)loader + 32), index);
+            if (arq(StringGet((CTString*)name)) == arq(pszFileName))
+            {
+                result = (IDotNetAssembly*)*AssemblyArrayAt((AssemblyArray*)((nint)loader + 4), index);
+            }
+        }
+
         return result;
     }
     public static unsafe void AssemblyArrayAdd(AssemblyArray* array, CDotNetAssembly** Element)
