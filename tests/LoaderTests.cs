@@ -59,5 +59,7 @@ public unsafe class LoaderTests
         Assert.Equal(1, Module1.LoaderFindPath(loader, Module1.GetAssemblyLocation(assembly)));
         fixed (char* psz = "System.Data")
             Assert.True(Module1.LoaderFindAssembly(loader, (ushort*)psz) == null);
+        fixed (char* psz = typeof(Assert).Assembly.Location)
+            Assert.Equal(0, Module1.LoaderFindPath(loader, (ushort*)psz));
     }
 }
