@@ -599,11 +599,12 @@ internal partial class Module1
     public static unsafe int LoaderFindPath(CDotNetLoader* loader, ushort* pszFullPath)
     {
         int result = 0;
+        string fullPath = arq(pszFullPath);
         int assemblyCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 4));
         for (int index = 0; index < assemblyCount && result == 0; index = index + 1)
         {
             CDotNetAssembly* assembly = *AssemblyArrayAt((AssemblyArray*)((nint)loader + 4), index);
-            if (arq(GetAssemblyLocation(assembly)) == arq(pszFullPath))
+            if (arq(GetAssemblyLocation(assembly)) == fullPath)
             {
                 result = 1;
             }
@@ -614,11 +615,12 @@ internal partial class Module1
     public static unsafe IDotNetAssembly* LoaderFindAssembly(CDotNetLoader* loader, ushort* pszFileName)
     {
         IDotNetAssembly* result = null;
+        string fileName = arq(pszFileName);
         int nameCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 32));
         for (int index = 0; index < nameCount && result == null; index = index + 1)
         {
             CDotNetLoader.STNomAssemblage* name = *AssemblyNameArrayAt((AssemblyNameArray*)((nint)loader + 32), index);
-            if (arq(StringGet((CTString*)name)) == arq(pszFileName))
+            if (arq(StringGet((CTString*)name)) == fileName)
             {
                 result = (IDotNetAssembly*)*AssemblyArrayAt((AssemblyArray*)((nint)loader + 4), index);
             }
