@@ -460,10 +460,11 @@ internal partial class Module1
 		while (bSuite != 0)
 		{
 			object obj = null;
-			if (aqf(ref obj, CommunArrayElement(pclWLArray, tabDimPosWL), pgcTypeElt, &stOperation) != 0)
+			if (ExtractArgument(ref obj, CommunArrayElement(pclWLArray, tabDimPosWL), pgcTypeElt, &stOperation) == 0)
 			{
-				array.SetValue(obj, gctabDimPosNet);
+				arf(StringGet(&pclError->m_sMessage));
 			}
+			array.SetValue(obj, gctabDimPosNet);
 			bSuite = ars(nDimNbr, tabDimPosWL, gctabDimPosNet, tabDimStart, tabDimStop);
 		}
 	}

@@ -72,7 +72,9 @@ unsafe partial class Module1
     {
         switch (nType)
         {
-            case 5: case 9: case 27: pclNiveau->m_llValeur = Convert.ToInt64(oValeur); break;
+            case 5: pclNiveau->m_llValeur = unchecked((long)Convert.ToUInt64(oValeur)); break;
+            case 9: case 27: pclNiveau->m_llValeur = Convert.ToInt64(oValeur); break;
+            case 4: case 14: pclNiveau->m_nValeur = unchecked((int)Convert.ToInt64(oValeur)); break;
             case 11: pclNiveau->m_fValeur = Convert.ToSingle(oValeur); break;
             case 12: pclNiveau->m_dValeur = Convert.ToDouble(oValeur); break;
             case 10: pclNiveau->m_cyValeur = Convert.ToDecimal(oValeur); break;
@@ -96,7 +98,9 @@ unsafe partial class Module1
     {
         switch (ayh(pclNiveau))
         {
-            case 5: case 9: case 27: return pclNiveau->m_llValeur;
+            case 5: return (ulong)pclNiveau->m_llValeur;
+            case 9: case 27: return pclNiveau->m_llValeur;
+            case 4: case 14: return (uint)pclNiveau->m_nValeur;
             case 11: return pclNiveau->m_fValeur;
             case 12: return pclNiveau->m_dValeur;
             case 10: return pclNiveau->m_cyValeur;

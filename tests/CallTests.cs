@@ -29,6 +29,10 @@ public unsafe class CallTests
 
         Assert.Equal(1, Invoke(TypeOf(typeof(Math)), "Max", null, stack, 2, Operation()));
         Assert.Equal((8, (object)7), (Module1.ayh(stack), Module1.LevelGet(stack)));
+
+        CSLevel* big = Stack((110, "4000000000"));
+        Assert.Equal(1, Invoke(TypeOf(typeof(Convert)), "ToUInt32", null, big, 1, Operation()));
+        Assert.Equal((4, (object)4000000000u), (Module1.ayh(big), Module1.LevelGet(big)));
     }
 
     [Theory]
@@ -36,6 +40,7 @@ public unsafe class CallTests
     [InlineData(2, 200, typeof(byte), 2)]
     [InlineData(3, 60000, typeof(ushort), 3)]
     [InlineData(4, -1, typeof(uint), 4)]
+    [InlineData(4, 4000000000u, typeof(uint), 4)]
     [InlineData(5, 1L << 40, typeof(ulong), 5)]
     [InlineData(6, -5, typeof(sbyte), 6)]
     [InlineData(7, -300, typeof(short), 7)]
@@ -74,9 +79,19 @@ public unsafe class CallTests
         Assert.Equal(new[] { 1, 2, 3 }, array);
         Assert.Equal((null, (object)12L), (nothing, number));
 
+        Sample sample = new Sample();
+        object samples = null;
+        Assert.Equal(1, Module1.ExtractArgument(ref samples, Stack((Module1.TypeTableauWL, (IntPtr)Module1.CommunArrayNew(65024, new object[] { (int)Module1.amb(sample) }))) - 1, typeof(Sample[]), Operation()));
+        Assert.Same(sample, ((Sample[])samples)[0]);
+
         STOperationDotNet* operation = Operation();
         Assert.Equal(0, Module1.ExtractArgument(ref number, Stack((110, "abc")) - 1, typeof(int), operation));
         Assert.NotEqual("", Error(operation));
+
+        STOperationDotNet* failed = Operation();
+        CSLevel* bytes = Stack((Module1.TypeTableauWL, (IntPtr)Module1.CommunArrayNew(110, new object[] { "1", "x", "3", "4" })), (8, 0));
+        Assert.Equal(0, Invoke(TypeOf(typeof(BitConverter)), "ToInt32", null, bytes, 2, failed));
+        Assert.StartsWith("System.BitConverter.ToInt32(System.Byte[],System.Int32): ", Error(failed));
 
         CSLevel* back = New<CSLevel>();
         Assert.Equal(Module1.TypeNullWL, Module1.arx(null, typeof(string), null, null, back, &back->m_bSpecial));

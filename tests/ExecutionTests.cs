@@ -62,6 +62,7 @@ public unsafe class ExecutionTests
         Assert.Equal(0, Module1.CompareInstances(execution, Instance(new Version(1, 2)), Instance(new Version(1, 2))));
         Assert.Equal(1, Module1.CompareInstances(execution, Instance(new Uri("http://a/")), Instance(new Uri("http://b/"))));
         Assert.Equal(0, Module1.CompareInstances(execution, Instance(new Uri("http://a/")), Instance(new Uri("http://a/"))));
+        Assert.Equal(1, Module1.CompareInstances(execution, Instance(5), Instance("5")));
     }
 
     [Fact]

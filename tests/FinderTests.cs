@@ -12,6 +12,7 @@ public unsafe class FinderTests
         File.Copy(typeof(Sample).Assembly.Location, Path.Combine(directory, "tests.dll"));
         File.Copy(typeof(Xunit.FactAttribute).Assembly.Location, Path.Combine(directory, "xunit.core.dll"));
         File.WriteAllText(Path.Combine(directory, "notes.txt"), "not an assembly");
+        System.Diagnostics.Process.Start("ln", "-s " + Path.Combine(directory, "missing.dll") + " " + Path.Combine(directory, "link.dll")).WaitForExit();
         CDotNetFinder* finder = Module1.FinderConstruct(New<CDotNetFinder>());
         fixed (char* psz = directory)
             Module1.FinderAddDirectory(finder, (ushort*)psz);

@@ -106,6 +106,7 @@ public unsafe class WLTests : IDisposable
     {
         Assert.Contains("200019", Assert.Throws<Exception>(() => new WDObjet().getString()).Message);
         Assert.False(new WDClasse().Equals(new WDObjet()));
+        Assert.False(new WDClasse().Equals(null));
         Assert.Null(new WDClasse().pclGetClone());
     }
 }

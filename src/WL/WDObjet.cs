@@ -18,7 +18,7 @@ namespace WL
         public override bool Equals(object pclObject)
         {
             Type type = GetType();
-            Type type2 = pclObject.GetType();
+            Type type2 = pclObject?.GetType();
             if (type != type2)
             {
                 return false;

@@ -847,7 +847,7 @@ internal partial class Module1
             {
                 assemblyName = System.Reflection.AssemblyName.GetAssemblyName(file);
             }
-            catch (System.BadImageFormatException)
+            catch (System.Exception)
             {
                 continue;
             }
@@ -945,12 +945,12 @@ internal partial class Module1
     }
     // the operators that STOperationDotNet.m_nOperateur names, by their code
     public static readonly string[] InstanceOperators = { "op_Addition", "op_Subtraction", "op_Multiply", "op_Division", "op_Modulus", "op_Equality", "op_Inequality", "op_LessThan", "op_GreaterThan", "op_LessThanOrEqual", "op_GreaterThanOrEqual", "op_UnaryNegation", "op_Increment", "op_Decrement" };
-    // -1, 0 or 1 as the first is smaller, equal or greater: through IComparable, else op_Equality or Equals (1 when they differ)
+    // -1, 0 or 1 as the first is smaller, equal or greater: through IComparable when the second is of the first's type (or null), else op_Equality or Equals (1 when they differ)
     public static unsafe int InstanceCompare(CDotNetInstance* instance1, CDotNetInstance* instance2)
     {
         object value1 = GetInstanceObject(instance1);
         object value2 = GetInstanceObject(instance2);
-        if (value1 is System.IComparable comparable)
+        if (value1 is System.IComparable comparable && (value2 == null || value2.GetType() == value1.GetType()))
         {
             return System.Math.Sign(comparable.CompareTo(value2));
         }
