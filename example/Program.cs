@@ -120,7 +120,7 @@ static unsafe class Program
     static int TypeCommand(string assemblyName, string typeName)
     {
         CDotNetType* type = LoadType(assemblyName, typeName);
-        c* name = New<c>(), fullName = New<c>();
+        CWideString* name = New<CWideString>(), fullName = New<CWideString>();
         Module1.GetTypeAssemblyNames(type, name, fullName);
         Console.WriteLine($"type {Str(Module1.GetTypeFullName(type))}\n  namespace: {Str(Module1.GetTypeNamespace(type))}\n  assembly: {Str(Module1.azg(name))} ({Str(Module1.azg(fullName))})\n  public: {YesNo(Module1.IsTypePublic(type))}");
         Console.WriteLine($"  methods: {Module1.GetTypeMethodCount(type)}, fields: {Module1.GetTypeFieldCount(type)}, properties: {Module1.GetTypePropertyCount(type)}, constructors: {Module1.GetTypeConstructorCount(type)}, nested types: {Module1.GetTypeNestedTypeCount(type)}");

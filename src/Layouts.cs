@@ -2,15 +2,15 @@ using System.Runtime.InteropServices;
 
 // The bridge's native classes as seen from C#: 32-bit layouts, every slot 4 bytes, +0 the vtable slot.
 
-struct bp { public int m_nHandle; }
-struct bq { public int m_nHandle; }
-struct bs { public int m_nHandle; }
-struct bt { public int m_nHandle; }
-struct bv { public int m_nHandle; }
-struct bd { public int m_nHandle; }
-struct bx { public int m_nHandle; }
-struct cs { public int m_nHandle; }
-struct r { public int m_nHandle; }
+struct MethodInfoHandle { public int m_nHandle; }
+struct ExceptionHandle { public int m_nHandle; }
+struct ModuleHandle { public int m_nHandle; }
+struct ParameterInfoHandle { public int m_nHandle; }
+struct PropertyInfoHandle { public int m_nHandle; }
+struct TypeHandle { public int m_nHandle; }
+struct MethodArrayHandle { public int m_nHandle; }
+struct StreamHandle { public int m_nHandle; }
+struct ConstructorInfoHandle { public int m_nHandle; }
 struct AssemblyRoot { public int m_nHandle; }
 struct ModuleArrayRoot { public int m_nHandle; }
 struct ConstructorInfoRoot { public int m_nHandle; }
@@ -48,9 +48,9 @@ struct CDotNetFinder
 unsafe struct CDotNetType
 {
     public int m_pVtbl;
-    public bd m_ptTypeEncapsule;
-    public bx m_tabMethode;
-    public c m_csChgtFullName;
+    public TypeHandle m_ptTypeEncapsule;
+    public MethodArrayHandle m_tabMethode;
+    public CWideString m_csChgtFullName;
     public CTString m_cnameChgtNamespace;
     public int m_bNamespaceValide;
 }
@@ -58,7 +58,7 @@ unsafe struct CDotNetType
 struct CDotNetMethod
 {
     public int m_pVtbl;
-    public bp m_phMethode;
+    public MethodInfoHandle m_phMethode;
     public CTString m_cnameChgtName;
     public CTString m_cnameChgtType;
     public CTString m_cnameChgtFoncName;
@@ -69,7 +69,7 @@ struct CDotNetMethod
 struct CDotNetConstructor
 {
     public int m_pVtbl;
-    public r m_pphConstructor;
+    public ConstructorInfoHandle m_pphConstructor;
     public CTString m_clCle;
     public int m_pszParametres;
 }
@@ -77,7 +77,7 @@ struct CDotNetConstructor
 struct CDotNetProperty
 {
     public int m_pVtbl;
-    public bv m_phPropertyInfo;
+    public PropertyInfoHandle m_phPropertyInfo;
     public CTString m_cnameChgtName;
     public CTString m_cnameChgtType;
     public CTString m_cnameChgtTypeFullName;
@@ -86,7 +86,7 @@ struct CDotNetProperty
 struct CDotNetParameter
 {
     public int m_pVtbl;
-    public bt m_pDotNetParameter;
+    public ParameterInfoHandle m_pDotNetParameter;
     public CTString m_cnameChgtName;
     public CTString m_cnameChgtType;
     public CTString m_cnameChgtTypeFullName;
@@ -95,7 +95,7 @@ struct CDotNetParameter
 struct CDotNetModule
 {
     public int m_pVtbl;
-    public bs m_phModule;
+    public ModuleHandle m_phModule;
     public CTString m_cnameChgtName;
 }
 
@@ -103,7 +103,7 @@ struct CDotNetModule
 struct CDotNetException
 {
     public int m_pVtbl;
-    public bq m_hException;
+    public ExceptionHandle m_hException;
 }
 
 unsafe struct STMethodeDotNet

@@ -738,7 +738,7 @@ internal partial class Module1
         if (StringIsEmpty((CTString*)((nint)method + 8)) != 0)
         {
             ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)((nint)method + 4)).Name);
+            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).Name);
             buffer = allocated;
             text = (ushort*)((System.IntPtr)buffer).ToPointer();
             StringAssign((CTString*)((nint)method + 8), text);
@@ -754,7 +754,7 @@ internal partial class Module1
         if (StringIsEmpty((CTString*)((nint)method + 12)) != 0)
         {
             ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)((nint)method + 4)).ReturnType.Name);
+            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).ReturnType.Name);
             buffer = allocated;
             text = (ushort*)((System.IntPtr)buffer).ToPointer();
             StringAssign((CTString*)((nint)method + 12), text);
@@ -880,7 +880,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe CDotNetMethod* MethodConstruct(CDotNetMethod* method, System.Reflection.MethodInfo value)
     {
-        SetMethodHandle(InitMethodHandle((bp*)((nint)method + 4)), value);
+        SetMethodHandle(InitMethodHandle((MethodInfoHandle*)((nint)method + 4)), value);
         for (int offset = 8; offset <= 20; offset = offset + 4)
         {
             StringConstruct((CTString*)((nint)method + offset));
@@ -892,7 +892,7 @@ internal partial class Module1
     }
     public static unsafe void MethodDestructor(CDotNetMethod* method)
     {
-        FreeMethodHandle((bp*)((nint)method + 4));
+        FreeMethodHandle((MethodInfoHandle*)((nint)method + 4));
         for (int offset = 8; offset <= 20; offset = offset + 4)
         {
             StringDestruct((CTString*)((nint)method + offset));

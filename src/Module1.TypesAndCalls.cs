@@ -10,7 +10,7 @@ unsafe partial class Module1
      *  on utilise un handle pour cibler une variable dans GCHandleTable
      */
     #region Handle MethodInfo
-    public static bp* InitMethodHandle(bp* par_this)
+    public static MethodInfoHandle* InitMethodHandle(MethodInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
 
@@ -18,14 +18,14 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static void FreeMethodHandle(bp* par_this)
+    public static void FreeMethodHandle(MethodInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Free();
         par_this->m_nHandle = 0;
     }
 
-    public static bp* SetMethodHandle(bp* par_this, MethodInfo par_pobj)
+    public static MethodInfoHandle* SetMethodHandle(MethodInfoHandle* par_this, MethodInfo par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Target = par_pobj;
@@ -33,7 +33,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static MethodInfo GetHandledMethod(bp* par_this)
+    public static MethodInfo GetHandledMethod(MethodInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -41,7 +41,7 @@ unsafe partial class Module1
         return (MethodInfo)pObjet;
     }
 
-    public static MethodInfo MethodFromHandle(bp* par_this)
+    public static MethodInfo MethodFromHandle(MethodInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -51,21 +51,21 @@ unsafe partial class Module1
     #endregion
 
     #region Handle Exception
-    public static bq* InitExceptionHandle(bq* par_this)
+    public static ExceptionHandle* InitExceptionHandle(ExceptionHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
         par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
         return par_this;
     }
 
-    public static void FreeExceptionHandle(bq* par_this)
+    public static void FreeExceptionHandle(ExceptionHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Free();
         par_this->m_nHandle = 0;
     }
 
-    public static bq* SetExceptionHandle(bq* par_this, System.Exception par_pobj)
+    public static ExceptionHandle* SetExceptionHandle(ExceptionHandle* par_this, System.Exception par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Target = par_pobj;
@@ -73,7 +73,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static System.Exception GetHandledException(bq* par_this)
+    public static System.Exception GetHandledException(ExceptionHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -81,7 +81,7 @@ unsafe partial class Module1
         return (System.Exception)pObjet;
     }
 
-    public static System.Exception ExceptionFromHandle(bq* par_this)
+    public static System.Exception ExceptionFromHandle(ExceptionHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -91,7 +91,7 @@ unsafe partial class Module1
     #endregion
 
     #region Handle Module
-    public static bs* InitModuleHandle(bs* par_this)
+    public static ModuleHandle* InitModuleHandle(ModuleHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
 
@@ -99,14 +99,14 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static void FreeModuleHandle(bs* par_this)
+    public static void FreeModuleHandle(ModuleHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Free();
         par_this->m_nHandle = 0;
     }
 
-    public static bs* SetModuleHandle(bs* par_this, Module par_pobj)
+    public static ModuleHandle* SetModuleHandle(ModuleHandle* par_this, Module par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Target = par_pobj;
@@ -114,7 +114,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static Module ModuleFromHandle(bs* par_this)
+    public static Module ModuleFromHandle(ModuleHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -124,7 +124,7 @@ unsafe partial class Module1
     #endregion
 
     #region Handle ParameterInfo
-    public static bt* InitParameterHandle(bt* par_this)
+    public static ParameterInfoHandle* InitParameterHandle(ParameterInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
 
@@ -132,14 +132,14 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static void FreeParameterHandle(bt* par_this)
+    public static void FreeParameterHandle(ParameterInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Free();
         par_this->m_nHandle = 0;
     }
 
-    public static bt* SetParameterHandle(bt* par_this, ParameterInfo par_pobj)
+    public static ParameterInfoHandle* SetParameterHandle(ParameterInfoHandle* par_this, ParameterInfo par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Target = par_pobj;
@@ -147,7 +147,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static ParameterInfo ParameterFromHandle(bt* par_this)
+    public static ParameterInfo ParameterFromHandle(ParameterInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -157,7 +157,7 @@ unsafe partial class Module1
     #endregion
 
     #region Handle PropertyInfo
-    public static bv* InitPropertyHandle(bv* par_this)
+    public static PropertyInfoHandle* InitPropertyHandle(PropertyInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
 
@@ -165,14 +165,14 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static void FreePropertyHandle(bv* par_this)
+    public static void FreePropertyHandle(PropertyInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Free();
         par_this->m_nHandle = 0;
     }
 
-    public static bv* SetPropertyHandle(bv* par_this, PropertyInfo par_pobj)
+    public static PropertyInfoHandle* SetPropertyHandle(PropertyInfoHandle* par_this, PropertyInfo par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Target = par_pobj;
@@ -180,7 +180,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static PropertyInfo PropertyFromHandle(bv* par_this)
+    public static PropertyInfo PropertyFromHandle(PropertyInfoHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -190,7 +190,7 @@ unsafe partial class Module1
     #endregion
 
     #region Handle Type
-    public static bd* InitTypeHandle(bd* par_this)
+    public static TypeHandle* InitTypeHandle(TypeHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(null);
 
@@ -198,7 +198,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static bd* SetTypeHandle(bd* par_this, System.Type par_pobj)
+    public static TypeHandle* SetTypeHandle(TypeHandle* par_this, System.Type par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Target = par_pobj;
@@ -206,7 +206,7 @@ unsafe partial class Module1
         return par_this;
     }
 
-    public static System.Type TypeFromHandle(bd* par_this)
+    public static System.Type TypeFromHandle(TypeHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         object pObjet = pcsObjetFromHandle.Target;
@@ -216,14 +216,14 @@ unsafe partial class Module1
     #endregion
 
     #region Handle MethodInfo[]
-    public static bx* InitMethodArrayHandle(bx* par_this, MethodInfo[] par_pobj)
+    public static MethodArrayHandle* InitMethodArrayHandle(MethodArrayHandle* par_this, MethodInfo[] par_pobj)
     {
         GCHandle pcsObjetFromHandle = GCHandle.Alloc(par_pobj);
         par_this->m_nHandle = GCHandle.ToIntPtr(pcsObjetFromHandle).ToInt32();
         return par_this;
     }
 
-    public static void FreeMethodArrayHandle(bx* par_this)
+    public static void FreeMethodArrayHandle(MethodArrayHandle* par_this)
     {
         GCHandle pcsObjetFromHandle = GCHandle.FromIntPtr(new System.IntPtr(par_this->m_nHandle));
         pcsObjetFromHandle.Free();
@@ -239,7 +239,7 @@ unsafe partial class Module1
         {
             {
                 //  on doit changer szName 
-                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((bp*)&i->m_phMethode).ReturnType.FullName));
+                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).ReturnType.FullName));
                 StringAssign((CTString*)&i->m_cnameChgtFoncName, ret);
                 {
                     System.IntPtr myos = (System.IntPtr)ret;
@@ -254,31 +254,31 @@ unsafe partial class Module1
 
     public static int GetMethodParameterCount(CDotNetMethod* i)
     {
-        int v = MethodFromHandle((bp*)&i->m_phMethode).GetParameters().Length;
+        int v = MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).GetParameters().Length;
         return v;
     }
 
     public static int IsMethodVirtual(CDotNetMethod* i)
     {
-        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsVirtual;
+        bool v = MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).IsVirtual;
         return v ? 1 : 0;
     }
 
     public static int IsMethodStatic(CDotNetMethod* i)
     {
-        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsStatic;
+        bool v = MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).IsStatic;
         return v ? 1 : 0;
     }
 
     public static int IsMethodPrivate(CDotNetMethod* i)
     {
-        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsPrivate;
+        bool v = MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).IsPrivate;
         return v ? 1 : 0;
     }
 
     public static int IsMethodPublic(CDotNetMethod* i)
     {
-        bool v = MethodFromHandle((bp*)&i->m_phMethode).IsPublic;
+        bool v = MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).IsPublic;
         return v ? 1 : 0;
     }
 
@@ -357,17 +357,17 @@ unsafe partial class Module1
     public static IDotNetInstance* GetExceptionInnerInstance(CDotNetException* i)
     {
         System.Exception ex;
-        if ((ExceptionFromHandle((bq*)&i->m_hException)).InnerException != null)
-            ex = (ExceptionFromHandle((bq*)&i->m_hException)).InnerException;
+        if ((ExceptionFromHandle((ExceptionHandle*)&i->m_hException)).InnerException != null)
+            ex = (ExceptionFromHandle((ExceptionHandle*)&i->m_hException)).InnerException;
         else
-            ex = GetHandledException((bq*)&i->m_hException);
+            ex = GetHandledException((ExceptionHandle*)&i->m_hException);
         IDotNetInstance* pclInstance = (amb(ex));
         return pclInstance;
     }
 
     public static IDotNetInstance* GetExceptionInstance(CDotNetException* i)
     {
-        IDotNetInstance* pclInstance = (amb(GetHandledException((bq*)&i->m_hException)));
+        IDotNetInstance* pclInstance = (amb(GetHandledException((ExceptionHandle*)&i->m_hException)));
         return pclInstance;
     }
 
@@ -394,7 +394,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
-            arp((CTString*)&i->m_cnameChgtName, ModuleFromHandle((bs*)&i->m_phModule).Name);
+            arp((CTString*)&i->m_cnameChgtName, ModuleFromHandle((ModuleHandle*)&i->m_phModule).Name);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
@@ -424,7 +424,7 @@ unsafe partial class Module1
         {
             {
                 //  on doit changer szName 
-                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((bt*)&i->m_pDotNetParameter).Name));
+                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).Name));
                 StringAssign((CTString*)&i->m_cnameChgtName, ret);
                 {
                     System.IntPtr myos = (System.IntPtr)ret;
@@ -444,7 +444,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtType) != 0)
         {
             {
-                System.Type pgcType = ParameterFromHandle((bt*)&i->m_pDotNetParameter).ParameterType;
+                System.Type pgcType = ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
                 ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.Name));
                 StringAssign((CTString*)&i->m_cnameChgtType, ret);
@@ -466,7 +466,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtTypeFullName) != 0)
         {
             {
-                System.Type pgcType = ParameterFromHandle((bt*)&i->m_pDotNetParameter).ParameterType;
+                System.Type pgcType = ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
                 ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.FullName));
                 StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
@@ -504,7 +504,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).Name));
+            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).Name));
             StringAssign((CTString*)&i->m_cnameChgtName, ret);
             {
                 System.IntPtr myos = (System.IntPtr)ret;
@@ -522,7 +522,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtType) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).PropertyType.Name));
+            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.Name));
             StringAssign((CTString*)&i->m_cnameChgtType, ret);
             {
                 System.IntPtr myos = (System.IntPtr)ret;
@@ -540,7 +540,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtTypeFullName) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((bv*)&i->m_phPropertyInfo).PropertyType.FullName));
+            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.FullName));
             StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
             {
                 System.IntPtr myos = (System.IntPtr)ret;
@@ -553,31 +553,31 @@ unsafe partial class Module1
 
     public static int CanReadProperty(CDotNetProperty* i)
     {
-        bool v = PropertyFromHandle((bv*)&i->m_phPropertyInfo).CanRead;
+        bool v = PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).CanRead;
         return v ? 1 : 0;
     }
 
     public static int CanWriteProperty(CDotNetProperty* i)
     {
-        bool v = PropertyFromHandle((bv*)&i->m_phPropertyInfo).CanWrite;
+        bool v = PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).CanWrite;
         return v ? 1 : 0;
     }
 
     public static ConstructorInfo GetConstructorInfo(CDotNetConstructor* i)
     {
-        return aqm((r*)&i->m_pphConstructor);
+        return aqm((ConstructorInfoHandle*)&i->m_pphConstructor);
     }
 
     public static ushort* GetTypeFullName(CDotNetType* i)
     {
         ushort* ret;
 
-        if (azf((c*)&i->m_csChgtFullName) != 0)
+        if (azf((CWideString*)&i->m_csChgtFullName) != 0)
         {
             //  on doit changer szName 
-            arp((c*)&i->m_csChgtFullName, TypeFromHandle((bd*)&i->m_ptTypeEncapsule).FullName);
+            arp((CWideString*)&i->m_csChgtFullName, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).FullName);
         }
-        ret = (azg((c*)&i->m_csChgtFullName));
+        ret = (azg((CWideString*)&i->m_csChgtFullName));
         return ret;
     }
 
@@ -587,7 +587,7 @@ unsafe partial class Module1
 
         if ((*(int*)&i->m_bNamespaceValide) == 0)
         {
-            arp((CTString*)&i->m_cnameChgtNamespace, TypeFromHandle((bd*)&i->m_ptTypeEncapsule).Namespace);
+            arp((CTString*)&i->m_cnameChgtNamespace, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).Namespace);
 
             (*(int*)&i->m_bNamespaceValide) = 1;
         }
@@ -595,12 +595,12 @@ unsafe partial class Module1
         return ret;
     }
 
-    public static int GetTypeAssemblyNames(CDotNetType* i, c* pcsAssemblyName, c* pcsAssemblyFullName)
+    public static int GetTypeAssemblyNames(CDotNetType* i, CWideString* pcsAssemblyName, CWideString* pcsAssemblyFullName)
     {
         Assembly pgcAssemB;
         AssemblyName pgcAssemN;
 
-        pgcAssemB = (TypeFromHandle((bd*)&i->m_ptTypeEncapsule)).Assembly;
+        pgcAssemB = (TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule)).Assembly;
         pgcAssemN = pgcAssemB.GetName();
 
         arp(pcsAssemblyName, pgcAssemN.Name);
@@ -611,24 +611,24 @@ unsafe partial class Module1
 
     public static MethodInfo[] GetTypeMethods(CDotNetType* i)
     {
-        if (aql((bx*)&i->m_tabMethode) == null)
+        if (aql((MethodArrayHandle*)&i->m_tabMethode) == null)
         {
-            aqk((bx*)&i->m_tabMethode,
-                TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy));
+            aqk((MethodArrayHandle*)&i->m_tabMethode,
+                TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy));
         }
-        MethodInfo[] ret = (aql((bx*)&i->m_tabMethode));
+        MethodInfo[] ret = (aql((MethodArrayHandle*)&i->m_tabMethode));
         return ret;
     }
 
     public static int GetTypeFieldCount(CDotNetType* i)
     {
-        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
+        int v = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
         return v;
     }
 
     public static int GetTypePropertyCount(CDotNetType* i)
     {
-        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetProperties(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
+        int v = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetProperties(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
         return v;
     }
 
@@ -643,19 +643,19 @@ unsafe partial class Module1
 
     public static int GetTypeConstructorCount(CDotNetType* i)
     {
-        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
+        int v = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy).Length;
         return v;
     }
 
     public static int IsTypePublic(CDotNetType* i)
     {
-        bool v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).IsPublic;
+        bool v = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).IsPublic;
         return v ? 1 : 0;
     }
 
     public static int GetTypeNestedTypeCount(CDotNetType* i)
     {
-        int v = TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetNestedTypes().Length;
+        int v = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetNestedTypes().Length;
         return v;
     }
 
@@ -917,8 +917,8 @@ unsafe partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static CDotNetType* TypeConstruct(CDotNetType* i, System.Type pgcType)
     {
-        SetTypeHandle(InitTypeHandle((bd*)&i->m_ptTypeEncapsule), pgcType);
-        InitMethodArrayHandle((bx*)&i->m_tabMethode, null);
+        SetTypeHandle(InitTypeHandle((TypeHandle*)&i->m_ptTypeEncapsule), pgcType);
+        InitMethodArrayHandle((MethodArrayHandle*)&i->m_tabMethode, null);
         StringConstruct((CTString*)&i->m_csChgtFullName);
         StringConstruct((CTString*)&i->m_cnameChgtNamespace);
         *(int*)&i->m_bNamespaceValide = 0;
@@ -928,7 +928,7 @@ unsafe partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static CDotNetProperty* PropertyConstruct(CDotNetProperty* i, PropertyInfo pgcProperty)
     {
-        SetPropertyHandle(InitPropertyHandle((bv*)&i->m_phPropertyInfo), pgcProperty);
+        SetPropertyHandle(InitPropertyHandle((PropertyInfoHandle*)&i->m_phPropertyInfo), pgcProperty);
         StringConstruct((CTString*)&i->m_cnameChgtName);
         StringConstruct((CTString*)&i->m_cnameChgtType);
         StringConstruct((CTString*)&i->m_cnameChgtTypeFullName);
@@ -937,7 +937,7 @@ unsafe partial class Module1
 
     public static void anv(CDotNetProperty* i)
     {
-        FreePropertyHandle((bv*)&i->m_phPropertyInfo);
+        FreePropertyHandle((PropertyInfoHandle*)&i->m_phPropertyInfo);
         StringDestruct((CTString*)&i->m_cnameChgtName);
         StringDestruct((CTString*)&i->m_cnameChgtType);
         StringDestruct((CTString*)&i->m_cnameChgtTypeFullName);
@@ -946,7 +946,7 @@ unsafe partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static CDotNetParameter* ParameterConstruct(CDotNetParameter* i, ParameterInfo pgcParameter)
     {
-        SetParameterHandle(InitParameterHandle((bt*)&i->m_pDotNetParameter), pgcParameter);
+        SetParameterHandle(InitParameterHandle((ParameterInfoHandle*)&i->m_pDotNetParameter), pgcParameter);
         StringConstruct((CTString*)&i->m_cnameChgtName);
         StringConstruct((CTString*)&i->m_cnameChgtType);
         StringConstruct((CTString*)&i->m_cnameChgtTypeFullName);
@@ -955,7 +955,7 @@ unsafe partial class Module1
 
     public static void anj(CDotNetParameter* i)
     {
-        FreeParameterHandle((bt*)&i->m_pDotNetParameter);
+        FreeParameterHandle((ParameterInfoHandle*)&i->m_pDotNetParameter);
         StringDestruct((CTString*)&i->m_cnameChgtName);
         StringDestruct((CTString*)&i->m_cnameChgtType);
         StringDestruct((CTString*)&i->m_cnameChgtTypeFullName);
@@ -964,14 +964,14 @@ unsafe partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static CDotNetModule* ModuleConstruct(CDotNetModule* i, Module pgcModule)
     {
-        SetModuleHandle(InitModuleHandle((bs*)&i->m_phModule), pgcModule);
+        SetModuleHandle(InitModuleHandle((ModuleHandle*)&i->m_phModule), pgcModule);
         StringConstruct((CTString*)&i->m_cnameChgtName);
         return i;
     }
 
     public static void amt(CDotNetModule* i)
     {
-        FreeModuleHandle((bs*)&i->m_phModule);
+        FreeModuleHandle((ModuleHandle*)&i->m_phModule);
         StringDestruct((CTString*)&i->m_cnameChgtName);
     }
 
@@ -981,11 +981,11 @@ unsafe partial class Module1
     {
         byte* pObjet = (byte*)@new((uint)(12 + sizeof(CDotNetException)));
         CDotNetException* i = (CDotNetException*)(pObjet + 12);
-        SetExceptionHandle(InitExceptionHandle((bq*)&i->m_hException), ex);
+        SetExceptionHandle(InitExceptionHandle((ExceptionHandle*)&i->m_hException), ex);
         nint nException = (nint)i;
         AddRefReleaseConstruct((CAddRefRelease*)(pObjet + 4), () =>
         {
-            FreeExceptionHandle((bq*)&((CDotNetException*)nException)->m_hException);
+            FreeExceptionHandle((ExceptionHandle*)&((CDotNetException*)nException)->m_hException);
             delete((void*)(nException - 12));
         });
         return i;
@@ -1012,7 +1012,7 @@ unsafe partial class Module1
     {
         if (tabTypeParametre == null)
             return null;
-        return TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetMethod(arq(pstMethode->m_pszNomMethode),
+        return TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetMethod(arq(pstMethode->m_pszNomMethode),
             BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, tabTypeParametre, null);
     }
 
@@ -1028,7 +1028,7 @@ unsafe partial class Module1
     public static ConstructorInfo apr(CDotNetType* i, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
     {
         System.Type[] tabType = GetStackTypes(i, pclPile, nNbParamPile, pstOperation);
-        return (ConstructorInfo)apm(TypeFromHandle((bd*)&i->m_ptTypeEncapsule).GetConstructors(), tabType, nNbParamPile);
+        return (ConstructorInfo)apm(TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetConstructors(), tabType, nNbParamPile);
     }
 
     // among tabMethode, the first of those with nNbParam parameters whose types fit tabType best:
@@ -1209,7 +1209,7 @@ unsafe partial class Module1
     // the array held by the field or property pszNom, and the .NET indices of the WL ones
     public static System.Array apv(CDotNetType* i, object gcObj, ushort* pszNom, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation, out int[] tabIndice)
     {
-        System.Type pgcType = TypeFromHandle((bd*)&i->m_ptTypeEncapsule);
+        System.Type pgcType = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule);
         string sNom = arq(pszNom);
         BindingFlags eFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
         FieldInfo pgcField = pgcType.GetField(sNom, eFlags);

@@ -15,13 +15,13 @@ internal partial class Module1
 	public static extern unsafe void aya(CTString* p0, ushort* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int azo(c* p0, ushort* p1, uint p2);
+	public static extern unsafe int azo(CWideString* p0, ushort* p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void arf(CXError* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bhz(b* p0, sbyte* p1);
+	public static extern unsafe int bhz(CAnsiString* p0, sbyte* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void bgs(sbyte* p0, uint p1);
@@ -30,7 +30,7 @@ internal partial class Module1
 	public static extern unsafe void bgs(ushort* p0, uint p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int bhz(b* p0, sbyte* p1, uint p2);
+	public static extern unsafe int bhz(CAnsiString* p0, sbyte* p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void bgs(CDateTimeBase* p0, _SYSTEMTIME* p1);
@@ -42,7 +42,7 @@ internal partial class Module1
 	public static extern unsafe void aya(CTString* p0, ushort p1);
 
 	[SpecialName]
-	public static unsafe bx* aqk(bx* i, MethodInfo[] t)
+	public static unsafe MethodArrayHandle* aqk(MethodArrayHandle* i, MethodInfo[] t)
 	{
 		IntPtr value = new IntPtr(*(int*)i);
 		GCHandle handle = (GCHandle)value;
@@ -50,13 +50,13 @@ internal partial class Module1
 		return i;
 	}
 
-	public static unsafe MethodInfo[] aql(bx* i)
+	public static unsafe MethodInfo[] aql(MethodArrayHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		return (MethodInfo[])handle.Target;
 	}
 
-	public static unsafe ConstructorInfo aqm(r* i)
+	public static unsafe ConstructorInfo aqm(ConstructorInfoHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		return (ConstructorInfo)handle.Target;
@@ -80,7 +80,7 @@ internal partial class Module1
 	public static unsafe int aqt(CDotNetStream* i, void* pBuffer, uint dwSize, uint* pdwRead)
 	{
 		byte[] array = new byte[(int)dwSize];
-		int num = arc((cs*)((byte*)i + 12)).Read(array, 0, (int)dwSize);
+		int num = arc((StreamHandle*)((byte*)i + 12)).Read(array, 0, (int)dwSize);
 		if (pdwRead != null)
 		{
 			*(int*)pdwRead = num;
@@ -92,23 +92,23 @@ internal partial class Module1
 	public static unsafe int aqu(CDotNetStream* i, long oOffset, int eMethod)
 	{
 		SeekOrigin origin = aqy(eMethod);
-		arc((cs*)((byte*)i + 12)).Seek(oOffset, origin);
+		arc((StreamHandle*)((byte*)i + 12)).Seek(oOffset, origin);
 		return 1;
 	}
 
 	public static unsafe long aqv(CDotNetStream* i)
 	{
-		return arc((cs*)((byte*)i + 12)).Position;
+		return arc((StreamHandle*)((byte*)i + 12)).Position;
 	}
 
 	public static unsafe long aqw(CDotNetStream* i)
 	{
-		return arc((cs*)((byte*)i + 12)).Length;
+		return arc((StreamHandle*)((byte*)i + 12)).Length;
 	}
 
 	public static unsafe long aqx(CDotNetStream* i)
 	{
-		return arc((cs*)((byte*)i + 12)).Length;
+		return arc((StreamHandle*)((byte*)i + 12)).Length;
 	}
 
 	public static SeekOrigin aqy(int eMethod)
@@ -127,7 +127,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	public static unsafe cs* aqz(cs* i)
+	public static unsafe StreamHandle* aqz(StreamHandle* i)
 	{
 		GCHandle handle = GCHandle.Alloc(null);
 		IntPtr intPtr = (IntPtr)handle;
@@ -135,7 +135,7 @@ internal partial class Module1
 		return i;
 	}
 
-	public static unsafe void ara(cs* i)
+	public static unsafe void ara(StreamHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		handle.Free();
@@ -143,7 +143,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	public static unsafe cs* arb(cs* i, Stream t)
+	public static unsafe StreamHandle* arb(StreamHandle* i, Stream t)
 	{
 		IntPtr value = new IntPtr(*(int*)i);
 		GCHandle handle = (GCHandle)value;
@@ -151,7 +151,7 @@ internal partial class Module1
 		return i;
 	}
 
-	public static unsafe Stream arc(cs* i)
+	public static unsafe Stream arc(StreamHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		return (Stream)handle.Target;
@@ -234,7 +234,7 @@ internal partial class Module1
 		Marshal.FreeHGlobal(hglobal);
 	}
 
-	public static unsafe void arp(b* pclOut, string clIn)
+	public static unsafe void arp(CAnsiString* pclOut, string clIn)
 	{
 		sbyte* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalAnsi(clIn);
@@ -244,7 +244,7 @@ internal partial class Module1
 		Marshal.FreeHGlobal(hglobal);
 	}
 
-	public static unsafe void arp(c* pclOut, string clIn)
+	public static unsafe void arp(CWideString* pclOut, string clIn)
 	{
 		ushort* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalUni(clIn);
@@ -431,14 +431,14 @@ internal partial class Module1
 	[SpecialName]
 	public static unsafe CDotNetStream* aqr(CDotNetStream* i, Stream t, string sNom)
 	{
-		arb(aqz((cs*)((byte*)i + 12)), t);
+		arb(aqz((StreamHandle*)((byte*)i + 12)), t);
 		arp(StringConstruct((CTString*)((byte*)i + 16)), sNom);
 		return i;
 	}
 
 	public static unsafe void aqs(CDotNetStream* i)
 	{
-		ara((cs*)((byte*)i + 12));
+		ara((StreamHandle*)((byte*)i + 12));
 		StringDestruct((CTString*)((byte*)i + 16));
 	}
 

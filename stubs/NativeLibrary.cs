@@ -1,12 +1,12 @@
-// Stand-in for the native library that wd180net1 was linked with: its string classes (CTString, c, b),
+// Stand-in for the native library that wd180net1 was linked with: its string classes (CTString, CWideString, CAnsiString),
 // buffer array (CTableauDeBuffer), error (CXError), date-time (CDateTimeBase/CDateTime), reference
 // count (CAddRefRelease) and WL array (CWLCommunArray). Memory comes from @new/delete (Memory.cs).
 using System;
 using System.Runtime.InteropServices;
 
 struct CTString { public int m_pszBuffer; }
-struct c { public CTString m_sTexte; }
-struct b { public int m_pszBuffer; }
+struct CWideString { public CTString m_sTexte; }
+struct CAnsiString { public int m_pszBuffer; }
 struct CXError { public CTString m_sMessage; }
 
 [StructLayout(LayoutKind.Explicit, Size = 28)]
@@ -75,15 +75,15 @@ unsafe partial class Module1
         return -1;
     }
 
-    public static int azo(c* p0, ushort* p1)
+    public static int azo(CWideString* p0, ushort* p1)
     {
         StringAssign(&p0->m_sTexte, p1);
         return 1;
     }
 
-    public static int azf(c* p0) => StringIsEmpty(&p0->m_sTexte);
+    public static int azf(CWideString* p0) => StringIsEmpty(&p0->m_sTexte);
 
-    public static ushort* azg(c* p0) => StringGet(&p0->m_sTexte);
+    public static ushort* azg(CWideString* p0) => StringGet(&p0->m_sTexte);
 
     [System.Runtime.CompilerServices.SpecialName]
     public static CTableauDeBuffer* BufferArrayConstruct(CTableauDeBuffer* tab, int nTailleElement)

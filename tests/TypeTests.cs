@@ -9,7 +9,7 @@ public unsafe class TypeTests
     public void DescribesATypeAndItsMembers()
     {
         CDotNetType* type = TypeOf(typeof(Sample));
-        c* assemblyName = New<c>(), assemblyFullName = New<c>();
+        CWideString* assemblyName = New<CWideString>(), assemblyFullName = New<CWideString>();
         Module1.GetTypeAssemblyNames(type, assemblyName, assemblyFullName);
         Assert.Equal(("Sample", "", "tests"), (Str(Module1.GetTypeFullName(type)), Str(Module1.GetTypeNamespace(type)), Str(Module1.azg(assemblyName))));
 
