@@ -48,7 +48,7 @@ static unsafe class Program
 
     static T* New<T>() where T : unmanaged => (T*)Module1.@new((uint)sizeof(T));
 
-    static string Str(ushort* psz) => Module1.arq(psz);
+    static string Str(ushort* psz) => Module1.ToManagedString(psz);
 
     static string Error() => Module1.ErrorMessage(&thread->m_clErreur);
 
@@ -287,7 +287,7 @@ static unsafe class Program
         string[] values = args.Skip(4).ToArray();
         IDotNetInstance*[] instances = new IDotNetInstance*[values.Length];
         for (int n = 0; n < values.Length; n++)
-            instances[n] = Module1.amb(Create(type, new[] { values[n] }));
+            instances[n] = Module1.InstanceConstruct(Create(type, new[] { values[n] }));
         if (instances.Length == 2)
         {
             int order = Module1.CompareInstances(execution, instances[0], instances[1]);
@@ -305,18 +305,18 @@ static unsafe class Program
 
     static int StreamCommand(string[] args)
     {
-        CDotNetStream* stream = Module1.aqr((CDotNetStream*)Module1.@new(20), File.OpenRead(args[1]), args[1]);
+        CDotNetStream* stream = Module1.StreamConstruct((CDotNetStream*)Module1.@new(20), File.OpenRead(args[1]), args[1]);
         byte* buffer = stackalloc byte[16];
         uint read;
-        Console.WriteLine($"stream {Str(Module1.aqn(stream))}, length {Module1.aqw(stream)}");
-        Module1.aqt(stream, buffer, 16, &read);
+        Console.WriteLine($"stream {Str(Module1.GetStreamName(stream))}, length {Module1.GetStreamLength(stream)}");
+        Module1.StreamRead(stream, buffer, 16, &read);
         Console.WriteLine($"first {read} byte(s): {Bytes(buffer, read)}");
         long offset = args.Length > 2 ? long.Parse(args[2]) : 0;
-        Module1.aqu(stream, offset, offset < 0 ? 2 : 0);
-        Console.WriteLine($"position {Module1.aqv(stream)}");
-        Module1.aqt(stream, buffer, 16, &read);
+        Module1.StreamSeek(stream, offset, offset < 0 ? 2 : 0);
+        Console.WriteLine($"position {Module1.GetStreamPosition(stream)}");
+        Module1.StreamRead(stream, buffer, 16, &read);
         Console.WriteLine($"next {read} byte(s): {Bytes(buffer, read)}");
-        Module1.aqs(stream);
+        Module1.StreamDestructor(stream);
         return 0;
     }
 

@@ -23,7 +23,7 @@ namespace WL
         public static unsafe void xThrowVMError()
         {
             ushort* pszErrorMsg = Module1.bgc(Module1.gpclAccesVM);
-            Module1.arf(pszErrorMsg);
+            Module1.ThrowError(pszErrorMsg);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -139,7 +139,7 @@ namespace WL
         public static unsafe void AddParam(object oVal)
         {
             CSLevel* pclNiveau = Module1.VMAddParameter(Module1.gpclAccesVM);
-            ushort nType = Module1.arx(oVal, oVal == null ? typeof(object) : oVal.GetType(), Module1.gpclAccesVM, Module1.VMError(Module1.gpclAccesVM), pclNiveau, &pclNiveau->m_bSpecial);
+            ushort nType = Module1.ConvertObjectToLevel(oVal, oVal == null ? typeof(object) : oVal.GetType(), Module1.gpclAccesVM, Module1.VMError(Module1.gpclAccesVM), pclNiveau, &pclNiveau->m_bSpecial);
             Module1.SetCommonType(&pclNiveau->m_clTypeCommun, nType);
         }
 

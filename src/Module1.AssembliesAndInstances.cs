@@ -29,7 +29,7 @@ internal partial class Module1
         {
             reflected = AssemblyRootGet((AssemblyRoot*)((nint)assembly + 4));
             location = reflected.Location;
-            arp((CTString*)((nint)assembly + 20), location);
+            StringSetManaged((CTString*)((nint)assembly + 20), location);
         }
 
         ushort* result = StringGet((CTString*)((nint)assembly + 20));
@@ -43,7 +43,7 @@ internal partial class Module1
         {
             reflected = AssemblyRootGet((AssemblyRoot*)((nint)assembly + 4));
             fullName = reflected.FullName;
-            arp((CTString*)((nint)assembly + 12), fullName);
+            StringSetManaged((CTString*)((nint)assembly + 12), fullName);
         }
 
         ushort* result = StringGet((CTString*)((nint)assembly + 12));
@@ -55,7 +55,7 @@ internal partial class Module1
         if (StringIsEmpty((CTString*)((nint)assembly + 16)) != 0)
         {
             reflected = AssemblyRootGet((AssemblyRoot*)((nint)assembly + 4));
-            arp((CTString*)((nint)assembly + 16), reflected.ImageRuntimeVersion);
+            StringSetManaged((CTString*)((nint)assembly + 16), reflected.ImageRuntimeVersion);
         }
 
         ushort* result = StringGet((CTString*)((nint)assembly + 16));
@@ -280,7 +280,7 @@ internal partial class Module1
     {
         ushort type;
         CDotNetInstance* instance = (CDotNetInstance*)piObjet;
-        type = arx(GetInstanceObject(instance), (IVMExterne*)*(int*)((nint)pstOperation + 4), (CXError*)*(int*)((nint)pstOperation + 8), (void*)pclPile, (int*)((nint)pclPile + 28));
+        type = ConvertObjectToLevel(GetInstanceObject(instance), (IVMExterne*)*(int*)((nint)pstOperation + 4), (CXError*)*(int*)((nint)pstOperation + 8), (void*)pclPile, (int*)((nint)pclPile + 28));
         SetCommonType((CTypeCommun*)((nint)pclPile + 20), type);
         int result;
         if (type != 72)
@@ -478,7 +478,7 @@ internal partial class Module1
     public static unsafe int FinderAddDirectory(CDotNetFinder* finder, ushort* pszDir)
     {
         string directory = null;
-        directory = arq(pszDir);
+        directory = ToManagedString(pszDir);
         FinderScanDirectory(finder, directory, false, true);
         int result = 1;
         return result;
@@ -599,12 +599,12 @@ internal partial class Module1
     public static unsafe int LoaderFindPath(CDotNetLoader* loader, ushort* pszFullPath)
     {
         int result = 0;
-        string fullPath = arq(pszFullPath);
+        string fullPath = ToManagedString(pszFullPath);
         int assemblyCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 4));
         for (int index = 0; index < assemblyCount && result == 0; index = index + 1)
         {
             CDotNetAssembly* assembly = *AssemblyArrayAt((AssemblyArray*)((nint)loader + 4), index);
-            if (arq(GetAssemblyLocation(assembly)) == fullPath)
+            if (ToManagedString(GetAssemblyLocation(assembly)) == fullPath)
             {
                 result = 1;
             }
@@ -615,12 +615,12 @@ internal partial class Module1
     public static unsafe IDotNetAssembly* LoaderFindAssembly(CDotNetLoader* loader, ushort* pszFileName)
     {
         IDotNetAssembly* result = null;
-        string fileName = arq(pszFileName);
+        string fileName = ToManagedString(pszFileName);
         int nameCount = BufferArrayCount((CTableauDeBuffer*)((nint)loader + 32));
         for (int index = 0; index < nameCount && result == null; index = index + 1)
         {
             CDotNetLoader.STNomAssemblage* name = *AssemblyNameArrayAt((AssemblyNameArray*)((nint)loader + 32), index);
-            if (arq(StringGet((CTString*)name)) == fileName)
+            if (ToManagedString(StringGet((CTString*)name)) == fileName)
             {
                 result = (IDotNetAssembly*)*AssemblyArrayAt((AssemblyArray*)((nint)loader + 4), index);
             }
@@ -792,15 +792,15 @@ internal partial class Module1
         System.Reflection.Assembly reflected;
         try
         {
-            reflected = load(arq(pszFileName));
+            reflected = load(ToManagedString(pszFileName));
             if (reflected == null)
             {
-                throw new System.IO.FileNotFoundException("Could not load assembly '" + arq(pszFileName) + "'.");
+                throw new System.IO.FileNotFoundException("Could not load assembly '" + ToManagedString(pszFileName) + "'.");
             }
         }
         catch (System.Exception ex)
         {
-            ari((CTString*)pclErreur, ex);
+            GetExceptionMessage((CTString*)pclErreur, ex);
             return null;
         }
 
@@ -853,8 +853,8 @@ internal partial class Module1
             }
 
             CDotNetFinder.CAssemblyInfo* info = (CDotNetFinder.CAssemblyInfo*)@new((uint)sizeof(CDotNetFinder.CAssemblyInfo));
-            arp(StringConstruct((CTString*)info), assemblyName.Name);
-            arp(StringConstruct((CTString*)((nint)info + 4)), file);
+            StringSetManaged(StringConstruct((CTString*)info), assemblyName.Name);
+            StringSetManaged(StringConstruct((CTString*)((nint)info + 4)), file);
             *(int*)((nint)info + 8) = -1;
             AssemblyInfoArrayAdd((AssemblyInfoArray*)((nint)finder + 4), &info);
         }
@@ -863,9 +863,9 @@ internal partial class Module1
     {
         if (*(int*)((nint)info + 8) == -1)
         {
-            string path = System.IO.Path.GetFullPath(arq(StringGet((CTString*)((nint)info + 4))));
+            string path = System.IO.Path.GetFullPath(ToManagedString(StringGet((CTString*)((nint)info + 4))));
             System.Version version = System.Reflection.AssemblyName.GetAssemblyName(path).Version;
-            arp((CTString*)((nint)info + 4), path);
+            StringSetManaged((CTString*)((nint)info + 4), path);
             *(int*)((nint)info + 8) = version.Major;
             *(int*)((nint)info + 12) = version.Minor;
             *(int*)((nint)info + 16) = version.Build;
@@ -886,7 +886,7 @@ internal partial class Module1
             StringConstruct((CTString*)((nint)method + offset));
         }
 
-        arp((CTString*)((nint)method + 20), MemberKey(value));
+        StringSetManaged((CTString*)((nint)method + 20), MemberKey(value));
         SetMethodKey(method, StringGet((CTString*)((nint)method + 20)));
         return method;
     }
@@ -903,7 +903,7 @@ internal partial class Module1
     {
         ConstructorRootAssign(ConstructorRootConstruct((ConstructorInfoRoot*)((nint)constructor + 4)), value);
         StringConstruct((CTString*)((nint)constructor + 8));
-        arp((CTString*)((nint)constructor + 8), MemberKey(value));
+        StringSetManaged((CTString*)((nint)constructor + 8), MemberKey(value));
         SetConstructorKey(constructor, StringGet((CTString*)((nint)constructor + 8)));
         return constructor;
     }
@@ -1001,15 +1001,15 @@ internal partial class Module1
         }
         catch (System.Exception ex)
         {
-            ari((CTString*)pstOperation->m_pclErreur, ex);
+            GetExceptionMessage((CTString*)pstOperation->m_pclErreur, ex);
             return 0;
         }
     }
     public static unsafe CDotNetInstance* InstanceResult(object result)
     {
-        return result == null ? null : (CDotNetInstance*)amb(result);
+        return result == null ? null : (CDotNetInstance*)InstanceConstruct(result);
     }
-    // the operator of the operation, of the operands' types, that fits them best (as apm chooses): null and the message in the operation's error when none does
+    // the operator of the operation, of the operands' types, that fits them best (as ChooseBestMethod chooses): null and the message in the operation's error when none does
     public static unsafe object InstanceOperation(STOperationDotNet* pstOperation, params object[] operands)
     {
         string name = InstanceOperators[pstOperation->m_nOperateur];
@@ -1020,17 +1020,17 @@ internal partial class Module1
             methods.AddRange(System.Array.FindAll(type.GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static), method => method.Name == name));
         }
 
-        System.Reflection.MethodBase found = apm(methods.ToArray(), types, operands.Length);
+        System.Reflection.MethodBase found = ChooseBestMethod(methods.ToArray(), types, operands.Length);
         if (found == null)
         {
-            arp((CTString*)pstOperation->m_pclErreur, name + " is not defined for (" + string.Join(", ", (object[])types) + ")");
+            StringSetManaged((CTString*)pstOperation->m_pclErreur, name + " is not defined for (" + string.Join(", ", (object[])types) + ")");
             return null;
         }
 
         System.Reflection.ParameterInfo[] parameters = found.GetParameters();
         for (int index = 0; index < operands.Length; index = index + 1)
         {
-            if (aqg(ref operands[index], parameters[index].ParameterType, pstOperation) == 0)
+            if (ConvertArgument(ref operands[index], parameters[index].ParameterType, pstOperation) == 0)
             {
                 return null;
             }
@@ -1042,7 +1042,7 @@ internal partial class Module1
         }
         catch (System.Reflection.TargetInvocationException ex)
         {
-            ari((CTString*)pstOperation->m_pclErreur, ex.InnerException);
+            GetExceptionMessage((CTString*)pstOperation->m_pclErreur, ex.InnerException);
             return null;
         }
     }

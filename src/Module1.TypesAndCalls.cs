@@ -308,7 +308,7 @@ unsafe partial class Module1
         catch (System.Exception exItem)
         {
             ex = exItem;
-            amc(*(int*)&pstOperation->m_pclThreadAssociee, ex, pszTypeName, pszMethodName, pszParameters);
+            RecordException(*(int*)&pstOperation->m_pclThreadAssociee, ex, pszTypeName, pszMethodName, pszParameters);
             return 0;
         }
 
@@ -325,7 +325,7 @@ unsafe partial class Module1
         {
             ex = ex2;
 
-            amc(*(int*)&pstOperation->m_pclThreadAssociee, ex, pszTypeName, pszMethodName, pszParameters);
+            RecordException(*(int*)&pstOperation->m_pclThreadAssociee, ex, pszTypeName, pszMethodName, pszParameters);
             return 0;
         }
 
@@ -336,7 +336,7 @@ unsafe partial class Module1
         /* Mise en forme de la valeur de retour    */
         /*                                                       */
         /* -----------------------------------------------*/
-        return amd(pszTypeName, pszMethodName, pszParameters, pstOperation, pclPile, nNbParamPile, bValeurRetour, retApp, args, tabParam);
+        return PushCallResults(pszTypeName, pszMethodName, pszParameters, pstOperation, pclPile, nNbParamPile, bValeurRetour, retApp, args, tabParam);
     }
 
     public static void ExceptionAddRef(CDotNetException* i)
@@ -361,13 +361,13 @@ unsafe partial class Module1
             ex = (ExceptionFromHandle((ExceptionHandle*)&i->m_hException)).InnerException;
         else
             ex = GetHandledException((ExceptionHandle*)&i->m_hException);
-        IDotNetInstance* pclInstance = (amb(ex));
+        IDotNetInstance* pclInstance = (InstanceConstruct(ex));
         return pclInstance;
     }
 
     public static IDotNetInstance* GetExceptionInstance(CDotNetException* i)
     {
-        IDotNetInstance* pclInstance = (amb(GetHandledException((ExceptionHandle*)&i->m_hException)));
+        IDotNetInstance* pclInstance = (InstanceConstruct(GetHandledException((ExceptionHandle*)&i->m_hException)));
         return pclInstance;
     }
 
@@ -382,7 +382,7 @@ unsafe partial class Module1
 
     public static void* ReleaseModule(CDotNetModule* i, uint delete_flags)
     {
-        amt(i);
+        ModuleDestructor(i);
         if ((delete_flags & 1) != 0) delete((void*)i);
         return i;
     }
@@ -394,7 +394,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
-            arp((CTString*)&i->m_cnameChgtName, ModuleFromHandle((ModuleHandle*)&i->m_phModule).Name);
+            StringSetManaged((CTString*)&i->m_cnameChgtName, ModuleFromHandle((ModuleHandle*)&i->m_phModule).Name);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
@@ -411,7 +411,7 @@ unsafe partial class Module1
 
     public static void* ReleaseParameter(CDotNetParameter* i, uint delete_flags)
     {
-        anj(i);
+        ParameterDestructor(i);
         if ((delete_flags & 1) != 0) delete((void*)i);
         return i;
     }
@@ -492,7 +492,7 @@ unsafe partial class Module1
 
     public static void* ReleaseProperty(CDotNetProperty* i, uint delete_flags)
     {
-        anv(i);
+        PropertyDestructor(i);
         if ((delete_flags & 1) != 0) delete((void*)i);
         return i;
     }
@@ -565,7 +565,7 @@ unsafe partial class Module1
 
     public static ConstructorInfo GetConstructorInfo(CDotNetConstructor* i)
     {
-        return aqm((ConstructorInfoHandle*)&i->m_pphConstructor);
+        return ConstructorFromHandle((ConstructorInfoHandle*)&i->m_pphConstructor);
     }
 
     public static ushort* GetTypeFullName(CDotNetType* i)
@@ -575,7 +575,7 @@ unsafe partial class Module1
         if (azf((CWideString*)&i->m_csChgtFullName) != 0)
         {
             //  on doit changer szName 
-            arp((CWideString*)&i->m_csChgtFullName, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).FullName);
+            StringSetManaged((CWideString*)&i->m_csChgtFullName, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).FullName);
         }
         ret = (azg((CWideString*)&i->m_csChgtFullName));
         return ret;
@@ -587,7 +587,7 @@ unsafe partial class Module1
 
         if ((*(int*)&i->m_bNamespaceValide) == 0)
         {
-            arp((CTString*)&i->m_cnameChgtNamespace, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).Namespace);
+            StringSetManaged((CTString*)&i->m_cnameChgtNamespace, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).Namespace);
 
             (*(int*)&i->m_bNamespaceValide) = 1;
         }
@@ -603,20 +603,20 @@ unsafe partial class Module1
         pgcAssemB = (TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule)).Assembly;
         pgcAssemN = pgcAssemB.GetName();
 
-        arp(pcsAssemblyName, pgcAssemN.Name);
-        arp(pcsAssemblyFullName, pgcAssemB.FullName);
+        StringSetManaged(pcsAssemblyName, pgcAssemN.Name);
+        StringSetManaged(pcsAssemblyFullName, pgcAssemB.FullName);
 
         return 1;
     }
 
     public static MethodInfo[] GetTypeMethods(CDotNetType* i)
     {
-        if (aql((MethodArrayHandle*)&i->m_tabMethode) == null)
+        if (MethodArrayFromHandle((MethodArrayHandle*)&i->m_tabMethode) == null)
         {
-            aqk((MethodArrayHandle*)&i->m_tabMethode,
+            SetMethodArrayHandle((MethodArrayHandle*)&i->m_tabMethode,
                 TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy));
         }
-        MethodInfo[] ret = (aql((MethodArrayHandle*)&i->m_tabMethode));
+        MethodInfo[] ret = (MethodArrayFromHandle((MethodArrayHandle*)&i->m_tabMethode));
         return ret;
     }
 
@@ -662,13 +662,13 @@ unsafe partial class Module1
     public static MethodInfo FindMethod(CDotNetType* i, STMethodeDotNet* pstMethode, System.Type[] tabTypeParametre, STOperationDotNet* pstOperation)
     {
         MethodInfo pgcMethodeInfo = null;
-        pgcMethodeInfo = apk(i, pstMethode, tabTypeParametre, pstOperation);
+        pgcMethodeInfo = FindMethodExact(i, pstMethode, tabTypeParametre, pstOperation);
 
         MethodInfo ret;
         if (pgcMethodeInfo != null)
             ret = (pgcMethodeInfo);
         else
-            ret = (apl(i, (pstMethode->m_pszNomMethode), tabTypeParametre, *(int*)&pstMethode->m_nNbParam, pstOperation));
+            ret = (FindBestMethod(i, (pstMethode->m_pszNomMethode), tabTypeParametre, *(int*)&pstMethode->m_nNbParam, pstOperation));
 
         return ret;
     }
@@ -710,7 +710,7 @@ unsafe partial class Module1
         System.Type[] pgcTypeTab; MethodInfo pgcMethodeEncapsule = null;
         pgcTypeTab = GetStackTypes(i, pclPile, nNbParamPile, pstOperation);
 
-        pgcMethodeEncapsule = apl(i, pszNomMethode, pgcTypeTab, nNbParamPile, pstOperation);
+        pgcMethodeEncapsule = FindBestMethod(i, pszNomMethode, pgcTypeTab, nNbParamPile, pstOperation);
 
         return pgcMethodeEncapsule;
     }
@@ -743,7 +743,7 @@ unsafe partial class Module1
         object ret = null;
         ConstructorInfo pclConstructorInfo = null;
 
-        pclConstructorInfo = apr(i, pclPile, nNbParamPile, pstOperation);
+        pclConstructorInfo = FindConstructor(i, pclPile, nNbParamPile, pstOperation);
 
         if (pclConstructorInfo == null)
             ret = null;
@@ -755,12 +755,12 @@ unsafe partial class Module1
 
     public static int StaticArrayGet(CDotNetType* i, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
     {
-        return apu(i, null, pszNom, pclPile, nDimension, pnTabDimension, pstOperation);
+        return ArrayElementGet(i, null, pszNom, pclPile, nDimension, pnTabDimension, pstOperation);
     }
 
     public static int StaticArraySet(CDotNetType* i, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
     {
-        return apx(i, null, pszNom, pclPile, nDimension, pnTabDimension, pstOperation);
+        return ArrayElementSet(i, null, pszNom, pclPile, nDimension, pnTabDimension, pstOperation);
     }
 
     public static object[] ExtractArguments(CSLevel* pclPile, int nNbVar, System.Reflection.ParameterInfo[] gcTabTypes, STOperationDotNet* pstOperation)
@@ -828,7 +828,7 @@ unsafe partial class Module1
             if (ayh(pclNiveauPile) == DotNetElementClassId)
             {
 
-                bRetColl = aqe(
+                bRetColl = ExtractInstanceArgument(
                         ref ppObjectOUT,
                         pclNiveauPile->mIdInstObjet,
                         pgcTypeVoulu,
@@ -837,7 +837,7 @@ unsafe partial class Module1
             else
             {
 
-                bRetColl = aqf(ref ppObjectOUT, pclNiveauPile, pgcTypeVoulu, pstOperation);
+                bRetColl = ExtractValueArgument(ref ppObjectOUT, pclNiveauPile, pgcTypeVoulu, pstOperation);
             }
 
         }
@@ -888,7 +888,7 @@ unsafe partial class Module1
             if (nIdPile == DotNetElementClassId)
             {
                 gcObj = null;
-                if (aqe(ref gcObj, pclPile->mIdInstObjet, null /* type inconnu*/, pstOperation) == 0)
+                if (ExtractInstanceArgument(ref gcObj, pclPile->mIdInstObjet, null /* type inconnu*/, pstOperation) == 0)
                 {
                     ret = null;
                 }
@@ -906,7 +906,7 @@ unsafe partial class Module1
             }
             else
             {
-                ret = arv(nIdPile);
+                ret = GetNetType(nIdPile);
             }
         }
 
@@ -935,7 +935,7 @@ unsafe partial class Module1
         return i;
     }
 
-    public static void anv(CDotNetProperty* i)
+    public static void PropertyDestructor(CDotNetProperty* i)
     {
         FreePropertyHandle((PropertyInfoHandle*)&i->m_phPropertyInfo);
         StringDestruct((CTString*)&i->m_cnameChgtName);
@@ -953,7 +953,7 @@ unsafe partial class Module1
         return i;
     }
 
-    public static void anj(CDotNetParameter* i)
+    public static void ParameterDestructor(CDotNetParameter* i)
     {
         FreeParameterHandle((ParameterInfoHandle*)&i->m_pDotNetParameter);
         StringDestruct((CTString*)&i->m_cnameChgtName);
@@ -969,7 +969,7 @@ unsafe partial class Module1
         return i;
     }
 
-    public static void amt(CDotNetModule* i)
+    public static void ModuleDestructor(CDotNetModule* i)
     {
         FreeModuleHandle((ModuleHandle*)&i->m_phModule);
         StringDestruct((CTString*)&i->m_cnameChgtName);
@@ -992,7 +992,7 @@ unsafe partial class Module1
     }
 
     // a .NET object as a reference counted CDotNetInstance: +4 its CAddRefRelease, +12 the object
-    public static IDotNetInstance* amb(object pgcObjet)
+    public static IDotNetInstance* InstanceConstruct(object pgcObjet)
     {
         CDotNetInstance* pclInstance = (CDotNetInstance*)@new((uint)sizeof(CDotNetInstance));
         ObjectRootAssign(ObjectRootConstruct((ObjectRoot*)((byte*)pclInstance + 12)), pgcObjet);
@@ -1008,32 +1008,32 @@ unsafe partial class Module1
 
     #region Resolution
     // exact: the name and the parameter types
-    public static MethodInfo apk(CDotNetType* i, STMethodeDotNet* pstMethode, System.Type[] tabTypeParametre, STOperationDotNet* pstOperation)
+    public static MethodInfo FindMethodExact(CDotNetType* i, STMethodeDotNet* pstMethode, System.Type[] tabTypeParametre, STOperationDotNet* pstOperation)
     {
         if (tabTypeParametre == null)
             return null;
-        return TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetMethod(arq(pstMethode->m_pszNomMethode),
+        return TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetMethod(ToManagedString(pstMethode->m_pszNomMethode),
             BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, tabTypeParametre, null);
     }
 
     // by name and parameter count: the method whose parameters the arguments fit best
-    public static MethodInfo apl(CDotNetType* i, ushort* pszNomMethode, System.Type[] tabTypeParametre, int nNbParam, STOperationDotNet* pstOperation)
+    public static MethodInfo FindBestMethod(CDotNetType* i, ushort* pszNomMethode, System.Type[] tabTypeParametre, int nNbParam, STOperationDotNet* pstOperation)
     {
-        string sNom = arq(pszNomMethode);
+        string sNom = ToManagedString(pszNomMethode);
         MethodBase[] tabMethode = System.Array.FindAll(GetTypeMethods(i), m => m.Name == sNom && !m.ContainsGenericParameters);
-        return (MethodInfo)apm(tabMethode, tabTypeParametre, nNbParam);
+        return (MethodInfo)ChooseBestMethod(tabMethode, tabTypeParametre, nNbParam);
     }
 
     // the constructor that fits the stack's types
-    public static ConstructorInfo apr(CDotNetType* i, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
+    public static ConstructorInfo FindConstructor(CDotNetType* i, CSLevel* pclPile, int nNbParamPile, STOperationDotNet* pstOperation)
     {
         System.Type[] tabType = GetStackTypes(i, pclPile, nNbParamPile, pstOperation);
-        return (ConstructorInfo)apm(TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetConstructors(), tabType, nNbParamPile);
+        return (ConstructorInfo)ChooseBestMethod(TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).GetConstructors(), tabType, nNbParamPile);
     }
 
     // among tabMethode, the first of those with nNbParam parameters whose types fit tabType best:
     // 3 the same type, 2 a type it is assigned to, 1 a type it converts to (or any, for an unknown argument)
-    public static MethodBase apm(MethodBase[] tabMethode, System.Type[] tabType, int nNbParam)
+    public static MethodBase ChooseBestMethod(MethodBase[] tabMethode, System.Type[] tabType, int nNbParam)
     {
         MethodBase pgcMeilleure = null;
         int nMeilleur = -1;
@@ -1067,14 +1067,14 @@ unsafe partial class Module1
 
     #region Conversion WL -> .NET
     // a level that holds a .NET instance
-    public static int aqe(ref object ppObjectOUT, int nIdInstance, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
+    public static int ExtractInstanceArgument(ref object ppObjectOUT, int nIdInstance, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
     {
         ppObjectOUT = GetInstanceObject((CDotNetInstance*)nIdInstance);
-        return aqg(ref ppObjectOUT, pgcTypeVoulu, pstOperation);
+        return ConvertArgument(ref ppObjectOUT, pgcTypeVoulu, pstOperation);
     }
 
-    // a WL value of any kind of arv, then converted to the wanted type when there is one
-    public static int aqf(ref object ppObjectOUT, CSLevel* pclNiveau, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
+    // a WL value of any kind of GetNetType, then converted to the wanted type when there is one
+    public static int ExtractValueArgument(ref object ppObjectOUT, CSLevel* pclNiveau, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
     {
         if (pgcTypeVoulu != null && pgcTypeVoulu.IsByRef)
             pgcTypeVoulu = pgcTypeVoulu.GetElementType();
@@ -1094,20 +1094,20 @@ unsafe partial class Module1
             case 13: ppObjectOUT = ((IDecimal*)pclNiveau->m_nValeur)->m_dValeur; break;
             case 15: ppObjectOUT = new System.IntPtr(pclNiveau->m_nValeur); break;
             case 17: case 81: ppObjectOUT = (char)pclNiveau->m_nValeur; break;
-            case 16: case 18: case 19: case 21: case 22: case 23: case 110: ppObjectOUT = arq(StringGet(&pclNiveau->m_sValeur)); break;
-            case 24: case 25: case 26: case 128: case 129: ppObjectOUT = aro(&pclNiveau->m_clDateHeure); break;
+            case 16: case 18: case 19: case 21: case 22: case 23: case 110: ppObjectOUT = ToManagedString(StringGet(&pclNiveau->m_sValeur)); break;
+            case 24: case 25: case 26: case 128: case 129: ppObjectOUT = DateTimeFromWL(&pclNiveau->m_clDateHeure); break;
             case 27: ppObjectOUT = new System.TimeSpan(pclNiveau->m_llValeur); break;
             case TypeTableauWL:
-                ppObjectOUT = art(pclNiveau->m_pclTableau, (IVMExterne*)pstOperation->m_piVM, (CXError*)pstOperation->m_pclErreur,
+                ppObjectOUT = ArrayFromWL(pclNiveau->m_pclTableau, (IVMExterne*)pstOperation->m_piVM, (CXError*)pstOperation->m_pclErreur,
                     pgcTypeVoulu != null && pgcTypeVoulu.IsArray ? pgcTypeVoulu.GetElementType() : null);
                 break;
             default: ppObjectOUT = pclNiveau->m_nValeur; break;
         }
-        return aqg(ref ppObjectOUT, pgcTypeVoulu, pstOperation);
+        return ConvertArgument(ref ppObjectOUT, pgcTypeVoulu, pstOperation);
     }
 
     // the value converted to the wanted type: 0 and the message in the operation's error when it does not convert
-    public static int aqg(ref object ppObjectOUT, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
+    public static int ConvertArgument(ref object ppObjectOUT, System.Type pgcTypeVoulu, STOperationDotNet* pstOperation)
     {
         if (pgcTypeVoulu != null && pgcTypeVoulu.IsByRef)
             pgcTypeVoulu = pgcTypeVoulu.GetElementType();
@@ -1120,7 +1120,7 @@ unsafe partial class Module1
         }
         catch (System.Exception ex)
         {
-            ari((CTString*)pstOperation->m_pclErreur, ex);
+            GetExceptionMessage((CTString*)pstOperation->m_pclErreur, ex);
             return 0;
         }
     }
@@ -1128,7 +1128,7 @@ unsafe partial class Module1
 
     #region Results
     // the return value on the stack when one is asked for, and the by-ref parameters written back to their levels
-    public static int amd(ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters, STOperationDotNet* pstOperation, CSLevel* pclPile, int nNbParamPile, int bValeurRetour, object retApp, object[] args, ParameterInfo[] tabParam)
+    public static int PushCallResults(ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters, STOperationDotNet* pstOperation, CSLevel* pclPile, int nNbParamPile, int bValeurRetour, object retApp, object[] args, ParameterInfo[] tabParam)
     {
         IVMExterne* piVM = (IVMExterne*)pstOperation->m_piVM;
         CXError* pclErreur = (CXError*)pstOperation->m_pclErreur;
@@ -1137,12 +1137,12 @@ unsafe partial class Module1
             if (tabParam[n].ParameterType.IsByRef)
             {
                 CSLevel* pclNiveau = pclPile - (nNbParamPile - n);
-                SetCommonType(&pclNiveau->m_clTypeCommun, arx(args[n], tabParam[n].ParameterType.GetElementType(), piVM, pclErreur, pclNiveau, &pclNiveau->m_bSpecial));
+                SetCommonType(&pclNiveau->m_clTypeCommun, ConvertObjectToLevel(args[n], tabParam[n].ParameterType.GetElementType(), piVM, pclErreur, pclNiveau, &pclNiveau->m_bSpecial));
             }
         }
         if (bValeurRetour != 0)
         {
-            ushort nType = arx(retApp, retApp == null ? typeof(object) : retApp.GetType(), piVM, pclErreur, pclPile, &pclPile->m_bSpecial);
+            ushort nType = ConvertObjectToLevel(retApp, retApp == null ? typeof(object) : retApp.GetType(), piVM, pclErreur, pclPile, &pclPile->m_bSpecial);
             SetCommonType(&pclPile->m_clTypeCommun, nType);
             if (nType == 72)
                 return 0;
@@ -1152,23 +1152,23 @@ unsafe partial class Module1
 
     // the exception recorded for the WL thread, with the message "Type.Method(parameters): message" in its error
     // (pszParameters is the parameter part of the method's key, its ')' included)
-    public static void amc(int nThread, System.Exception ex, ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters)
+    public static void RecordException(int nThread, System.Exception ex, ushort* pszTypeName, ushort* pszMethodName, ushort* pszParameters)
     {
         CThreadVM* pclThread = (CThreadVM*)nThread;
         System.Exception exCause = (ex is TargetInvocationException && ex.InnerException != null) ? ex.InnerException : ex;
         if (pclThread->m_pclExceptionDotNet != 0)
             ExceptionRelease((CDotNetException*)pclThread->m_pclExceptionDotNet);
         pclThread->m_pclExceptionDotNet = (int)ExceptionConstruct(ex);
-        arp((CTString*)&pclThread->m_clErreur, arq(pszTypeName) + "." + arq(pszMethodName) + "(" + arq(pszParameters) + ": " + exCause.Message);
+        StringSetManaged((CTString*)&pclThread->m_clErreur, ToManagedString(pszTypeName) + "." + ToManagedString(pszMethodName) + "(" + ToManagedString(pszParameters) + ": " + exCause.Message);
     }
     #endregion
 
     #region Static arrays
     // one element of the static array field or property pszNom, at the WL indices (from 1) of pnTabDimension, to the level
-    public static int apu(CDotNetType* i, object gcObj, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    public static int ArrayElementGet(CDotNetType* i, object gcObj, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
     {
         int[] tabIndice;
-        System.Array gcTableau = apv(i, gcObj, pszNom, nDimension, pnTabDimension, pstOperation, out tabIndice);
+        System.Array gcTableau = GetMemberArray(i, gcObj, pszNom, nDimension, pnTabDimension, pstOperation, out tabIndice);
         if (gcTableau == null)
             return 0;
         object gcValeur;
@@ -1178,19 +1178,19 @@ unsafe partial class Module1
         }
         catch (System.Exception ex)
         {
-            ari((CTString*)pstOperation->m_pclErreur, ex);
+            GetExceptionMessage((CTString*)pstOperation->m_pclErreur, ex);
             return 0;
         }
-        ushort nType = arx(gcValeur, gcTableau.GetType().GetElementType(), (IVMExterne*)pstOperation->m_piVM, (CXError*)pstOperation->m_pclErreur, pclPile, &pclPile->m_bSpecial);
+        ushort nType = ConvertObjectToLevel(gcValeur, gcTableau.GetType().GetElementType(), (IVMExterne*)pstOperation->m_piVM, (CXError*)pstOperation->m_pclErreur, pclPile, &pclPile->m_bSpecial);
         SetCommonType(&pclPile->m_clTypeCommun, nType);
         return 1;
     }
 
     // the level's value to one element of the static array field or property pszNom
-    public static int apx(CDotNetType* i, object gcObj, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    public static int ArrayElementSet(CDotNetType* i, object gcObj, ushort* pszNom, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
     {
         int[] tabIndice;
-        System.Array gcTableau = apv(i, gcObj, pszNom, nDimension, pnTabDimension, pstOperation, out tabIndice);
+        System.Array gcTableau = GetMemberArray(i, gcObj, pszNom, nDimension, pnTabDimension, pstOperation, out tabIndice);
         object gcValeur = null;
         if (gcTableau == null || ExtractArgument(ref gcValeur, pclPile, gcTableau.GetType().GetElementType(), pstOperation) == 0)
             return 0;
@@ -1200,17 +1200,17 @@ unsafe partial class Module1
         }
         catch (System.Exception ex)
         {
-            ari((CTString*)pstOperation->m_pclErreur, ex);
+            GetExceptionMessage((CTString*)pstOperation->m_pclErreur, ex);
             return 0;
         }
         return 1;
     }
 
     // the array held by the field or property pszNom, and the .NET indices of the WL ones
-    public static System.Array apv(CDotNetType* i, object gcObj, ushort* pszNom, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation, out int[] tabIndice)
+    public static System.Array GetMemberArray(CDotNetType* i, object gcObj, ushort* pszNom, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation, out int[] tabIndice)
     {
         System.Type pgcType = TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule);
-        string sNom = arq(pszNom);
+        string sNom = ToManagedString(pszNom);
         BindingFlags eFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
         FieldInfo pgcField = pgcType.GetField(sNom, eFlags);
         PropertyInfo pgcProperty = pgcField == null ? pgcType.GetProperty(sNom, eFlags) : null;
@@ -1218,7 +1218,7 @@ unsafe partial class Module1
         tabIndice = new int[nDimension];
         if (gcTableau == null || gcTableau.Rank != nDimension)
         {
-            arp((CTString*)pstOperation->m_pclErreur, pgcType.FullName + "." + sNom + " is not an array of " + nDimension + " dimension(s)");
+            StringSetManaged((CTString*)pstOperation->m_pclErreur, pgcType.FullName + "." + sNom + " is not an array of " + nDimension + " dimension(s)");
             return null;
         }
         for (int n = 0; n < nDimension; n++)

@@ -42,7 +42,7 @@ internal partial class Module1
 	public static extern unsafe void aya(CTString* p0, ushort p1);
 
 	[SpecialName]
-	public static unsafe MethodArrayHandle* aqk(MethodArrayHandle* i, MethodInfo[] t)
+	public static unsafe MethodArrayHandle* SetMethodArrayHandle(MethodArrayHandle* i, MethodInfo[] t)
 	{
 		IntPtr value = new IntPtr(*(int*)i);
 		GCHandle handle = (GCHandle)value;
@@ -50,19 +50,19 @@ internal partial class Module1
 		return i;
 	}
 
-	public static unsafe MethodInfo[] aql(MethodArrayHandle* i)
+	public static unsafe MethodInfo[] MethodArrayFromHandle(MethodArrayHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		return (MethodInfo[])handle.Target;
 	}
 
-	public static unsafe ConstructorInfo aqm(ConstructorInfoHandle* i)
+	public static unsafe ConstructorInfo ConstructorFromHandle(ConstructorInfoHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		return (ConstructorInfo)handle.Target;
 	}
 
-	public static unsafe ushort* aqn(CDotNetStream* i)
+	public static unsafe ushort* GetStreamName(CDotNetStream* i)
 	{
 		ushort* result = StringGet((CTString*)((byte*)i + 16));
 		return result;
@@ -77,10 +77,10 @@ internal partial class Module1
 		return int.MinValue;
 	}
 
-	public static unsafe int aqt(CDotNetStream* i, void* pBuffer, uint dwSize, uint* pdwRead)
+	public static unsafe int StreamRead(CDotNetStream* i, void* pBuffer, uint dwSize, uint* pdwRead)
 	{
 		byte[] array = new byte[(int)dwSize];
-		int num = arc((StreamHandle*)((byte*)i + 12)).Read(array, 0, (int)dwSize);
+		int num = StreamFromHandle((StreamHandle*)((byte*)i + 12)).Read(array, 0, (int)dwSize);
 		if (pdwRead != null)
 		{
 			*(int*)pdwRead = num;
@@ -89,29 +89,29 @@ internal partial class Module1
 		return 1;
 	}
 
-	public static unsafe int aqu(CDotNetStream* i, long oOffset, int eMethod)
+	public static unsafe int StreamSeek(CDotNetStream* i, long oOffset, int eMethod)
 	{
-		SeekOrigin origin = aqy(eMethod);
-		arc((StreamHandle*)((byte*)i + 12)).Seek(oOffset, origin);
+		SeekOrigin origin = GetSeekOrigin(eMethod);
+		StreamFromHandle((StreamHandle*)((byte*)i + 12)).Seek(oOffset, origin);
 		return 1;
 	}
 
-	public static unsafe long aqv(CDotNetStream* i)
+	public static unsafe long GetStreamPosition(CDotNetStream* i)
 	{
-		return arc((StreamHandle*)((byte*)i + 12)).Position;
+		return StreamFromHandle((StreamHandle*)((byte*)i + 12)).Position;
 	}
 
-	public static unsafe long aqw(CDotNetStream* i)
+	public static unsafe long GetStreamLength(CDotNetStream* i)
 	{
-		return arc((StreamHandle*)((byte*)i + 12)).Length;
+		return StreamFromHandle((StreamHandle*)((byte*)i + 12)).Length;
 	}
 
 	public static unsafe long aqx(CDotNetStream* i)
 	{
-		return arc((StreamHandle*)((byte*)i + 12)).Length;
+		return StreamFromHandle((StreamHandle*)((byte*)i + 12)).Length;
 	}
 
-	public static SeekOrigin aqy(int eMethod)
+	public static SeekOrigin GetSeekOrigin(int eMethod)
 	{
 		switch (eMethod)
 		{
@@ -127,7 +127,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	public static unsafe StreamHandle* aqz(StreamHandle* i)
+	public static unsafe StreamHandle* InitStreamHandle(StreamHandle* i)
 	{
 		GCHandle handle = GCHandle.Alloc(null);
 		IntPtr intPtr = (IntPtr)handle;
@@ -135,7 +135,7 @@ internal partial class Module1
 		return i;
 	}
 
-	public static unsafe void ara(StreamHandle* i)
+	public static unsafe void FreeStreamHandle(StreamHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		handle.Free();
@@ -143,7 +143,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	public static unsafe StreamHandle* arb(StreamHandle* i, Stream t)
+	public static unsafe StreamHandle* SetStreamHandle(StreamHandle* i, Stream t)
 	{
 		IntPtr value = new IntPtr(*(int*)i);
 		GCHandle handle = (GCHandle)value;
@@ -151,61 +151,61 @@ internal partial class Module1
 		return i;
 	}
 
-	public static unsafe Stream arc(StreamHandle* i)
+	public static unsafe Stream StreamFromHandle(StreamHandle* i)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)i);
 		return (Stream)handle.Target;
 	}
 
-	public static void are()
+	public static void ThrowOutOfMemory()
 	{
 		throw new OutOfMemoryException();
 	}
 
-	public static unsafe void arf(ushort* pszErrorMsg)
+	public static unsafe void ThrowError(ushort* pszErrorMsg)
 	{
 		string message = null;
-		message = Module1.arq(pszErrorMsg);
+		message = Module1.ToManagedString(pszErrorMsg);
 		throw new Exception(message);
 	}
 
-	public static unsafe void arg(CTString* clstrPath)
+	public static unsafe void GetAssemblyPath(CTString* clstrPath)
 	{
 		string path = null;
 		Assembly assembly = null;
 		path = null;
 		assembly = Assembly.GetCallingAssembly();
 		path = assembly.Location;
-		arp(clstrPath, path);
+		StringSetManaged(clstrPath, path);
 	}
 
-	public static unsafe void arg(Assembly pCallingAssembly, CTString* clstrPath)
+	public static unsafe void GetAssemblyPath(Assembly pCallingAssembly, CTString* clstrPath)
 	{
 		string cpath = null;
 		cpath = pCallingAssembly.Location;
-		arp(clstrPath, cpath);
+		StringSetManaged(clstrPath, cpath);
 	}
 
-	public static unsafe void arh(CTString* cszMessage, Exception pEx)
+	public static unsafe void GetExceptionText(CTString* cszMessage, Exception pEx)
 	{
 		string cszMessage2 = null;
 		cszMessage2 = pEx.ToString();
-		arp(cszMessage, cszMessage2);
+		StringSetManaged(cszMessage, cszMessage2);
 	}
 
-	public static unsafe void ari(CTString* cszMessage, Exception pEx)
+	public static unsafe void GetExceptionMessage(CTString* cszMessage, Exception pEx)
 	{
-		arp(cszMessage, pEx.Message);
+		StringSetManaged(cszMessage, pEx.Message);
 	}
 
-	public static unsafe ushort ark(void* pVal, decimal stDecimal, IVMExterne* piVM)
+	public static unsafe ushort DecimalToLevel(void* pVal, decimal stDecimal, IVMExterne* piVM)
 	{
 		IDecimal* ptr = arj(stDecimal, piVM);
 		*(int*)pVal = (int)ptr;
 		return 13;
 	}
 
-	public static unsafe void arn(CDateTime* pclWLDateTime, ref DateTime pNetDateTime)
+	public static unsafe void DateTimeToWL(CDateTime* pclWLDateTime, ref DateTime pNetDateTime)
 	{
 		bgs((CDateTimeBase*)pclWLDateTime);
 		bgr((CDateTimeBase*)pclWLDateTime, pNetDateTime.Year);
@@ -217,14 +217,14 @@ internal partial class Module1
 		bgl((CDateTimeBase*)pclWLDateTime, pNetDateTime.Millisecond);
 	}
 
-	public static unsafe object aro(CDateTime* pclWLDateTime)
+	public static unsafe object DateTimeFromWL(CDateTime* pclWLDateTime)
 	{
 		DateTime dateTime = new DateTime(bgt((CDateTimeBase*)pclWLDateTime), bgu((CDateTimeBase*)pclWLDateTime), bgv((CDateTimeBase*)pclWLDateTime), bgw((CDateTimeBase*)pclWLDateTime), bgx((CDateTimeBase*)pclWLDateTime), bgy((CDateTimeBase*)pclWLDateTime), bgz((CDateTimeBase*)pclWLDateTime));
 		object obj = dateTime;
 		return obj;
 	}
 
-	public static unsafe void arp(CTString* clOut, string clIn)
+	public static unsafe void StringSetManaged(CTString* clOut, string clIn)
 	{
 		ushort* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalUni(clIn);
@@ -234,7 +234,7 @@ internal partial class Module1
 		Marshal.FreeHGlobal(hglobal);
 	}
 
-	public static unsafe void arp(CAnsiString* pclOut, string clIn)
+	public static unsafe void StringSetManaged(CAnsiString* pclOut, string clIn)
 	{
 		sbyte* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalAnsi(clIn);
@@ -244,7 +244,7 @@ internal partial class Module1
 		Marshal.FreeHGlobal(hglobal);
 	}
 
-	public static unsafe void arp(CWideString* pclOut, string clIn)
+	public static unsafe void StringSetManaged(CWideString* pclOut, string clIn)
 	{
 		ushort* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalUni(clIn);
@@ -254,7 +254,7 @@ internal partial class Module1
 		Marshal.FreeHGlobal(hglobal);
 	}
 
-	public static unsafe string arq(sbyte* pszIn)
+	public static unsafe string ToManagedString(sbyte* pszIn)
 	{
 		string result = null;
 		IntPtr ptr = new IntPtr(pszIn);
@@ -262,7 +262,7 @@ internal partial class Module1
 		return result;
 	}
 
-	public static unsafe string arq(ushort* pszIn)
+	public static unsafe string ToManagedString(ushort* pszIn)
 	{
 		string result = null;
 		IntPtr ptr = new IntPtr(pszIn);
@@ -270,7 +270,7 @@ internal partial class Module1
 		return result;
 	}
 
-	public static unsafe int ars(int nDimNbr, int* tabDimPosWL, int[] gctabDimPosNet, int* tabDimStart, int* tabDimStop)
+	public static unsafe int NextArrayPosition(int nDimNbr, int* tabDimPosWL, int[] gctabDimPosNet, int* tabDimStart, int* tabDimStop)
 	{
 		int num = 0;
 		int num2 = 0;
@@ -292,7 +292,7 @@ internal partial class Module1
 		return num2;
 	}
 
-	public static unsafe Array art(CWLCommunArray* pclWLArray, IVMExterne* piVM, CXError* pclError, Type pgcTypeElt)
+	public static unsafe Array ArrayFromWL(CWLCommunArray* pclWLArray, IVMExterne* piVM, CXError* pclError, Type pgcTypeElt)
 	{
 		int arrayRank = 0;
 		Array array = null;
@@ -317,18 +317,18 @@ internal partial class Module1
 				pgcTypeElt = typeof(object);
 			}
 			array = Array.CreateInstance(pgcTypeElt, lengths);
-			art(array, pclWLArray, piVM, pclError, pgcTypeElt);
+			ArrayFromWL(array, pclWLArray, piVM, pclError, pgcTypeElt);
 		}
 		return array;
 	}
 
-	public static ushort aru(object pNetObject, int bCompatibleAnsi16)
+	public static ushort GetWLType(object pNetObject, int bCompatibleAnsi16)
 	{
-		ushort num = aru(pNetObject.GetType(), bCompatibleAnsi16);
+		ushort num = GetWLType(pNetObject.GetType(), bCompatibleAnsi16);
 		return num;
 	}
 
-	public static Type arv(ushort eType)
+	public static Type GetNetType(ushort eType)
 	{
 		switch (eType)
 		{
@@ -393,31 +393,31 @@ internal partial class Module1
 		}
 	}
 
-	public static unsafe ushort arx(object pObject, IVMExterne* piVM, CXError* pclError, void* pVal, int* pbSpecial)
+	public static unsafe ushort ConvertObjectToLevel(object pObject, IVMExterne* piVM, CXError* pclError, void* pVal, int* pbSpecial)
 	{
 		Type type = null;
 		if (pObject != null)
 		{
 			type = pObject.GetType();
 		}
-		ushort num = arx(pObject, type, piVM, pclError, pVal, pbSpecial);
+		ushort num = ConvertObjectToLevel(pObject, type, piVM, pclError, pVal, pbSpecial);
 		return num;
 	}
 
-	public static DateTime asa(object pNetObject)
+	public static DateTime ToDateTime(object pNetObject)
 	{
 		DateTime result = (DateTime)pNetObject;
 		return result;
 	}
 
-	public static Array asb(object pNetObject)
+	public static Array ToArray(object pNetObject)
 	{
 		Array result = null;
 		result = pNetObject as Array;
 		return result;
 	}
 
-	public static void arf(uint nErreur)
+	public static void ThrowError(uint nErreur)
 	{
 		throw new Exception("WL error " + nErreur);
 	}
@@ -429,20 +429,20 @@ internal partial class Module1
 
 	// the stream's construct and destruct: +12 the Stream's handle, +16 its name
 	[SpecialName]
-	public static unsafe CDotNetStream* aqr(CDotNetStream* i, Stream t, string sNom)
+	public static unsafe CDotNetStream* StreamConstruct(CDotNetStream* i, Stream t, string sNom)
 	{
-		arb(aqz((StreamHandle*)((byte*)i + 12)), t);
-		arp(StringConstruct((CTString*)((byte*)i + 16)), sNom);
+		SetStreamHandle(InitStreamHandle((StreamHandle*)((byte*)i + 12)), t);
+		StringSetManaged(StringConstruct((CTString*)((byte*)i + 16)), sNom);
 		return i;
 	}
 
-	public static unsafe void aqs(CDotNetStream* i)
+	public static unsafe void StreamDestructor(CDotNetStream* i)
 	{
-		ara((StreamHandle*)((byte*)i + 12));
+		FreeStreamHandle((StreamHandle*)((byte*)i + 12));
 		StringDestruct((CTString*)((byte*)i + 16));
 	}
 
-	public static unsafe void art(Array array, CWLCommunArray* pclWLArray, IVMExterne* piVM, CXError* pclError, Type pgcTypeElt)
+	public static unsafe void ArrayFromWL(Array array, CWLCommunArray* pclWLArray, IVMExterne* piVM, CXError* pclError, Type pgcTypeElt)
 	{
 		int nDimNbr = array.Rank;
 		int* tabDimPosWL = stackalloc int[nDimNbr];
@@ -462,14 +462,14 @@ internal partial class Module1
 			object obj = null;
 			if (ExtractArgument(ref obj, CommunArrayElement(pclWLArray, tabDimPosWL), pgcTypeElt, &stOperation) == 0)
 			{
-				arf(StringGet(&pclError->m_sMessage));
+				ThrowError(StringGet(&pclError->m_sMessage));
 			}
 			array.SetValue(obj, gctabDimPosNet);
-			bSuite = ars(nDimNbr, tabDimPosWL, gctabDimPosNet, tabDimStart, tabDimStop);
+			bSuite = NextArrayPosition(nDimNbr, tabDimPosWL, gctabDimPosNet, tabDimStart, tabDimStop);
 		}
 	}
 
-	public static ushort aru(Type pNetType, int bCompatibleAnsi16)
+	public static ushort GetWLType(Type pNetType, int bCompatibleAnsi16)
 	{
 		switch (Type.GetTypeCode(pNetType))
 		{
@@ -516,7 +516,7 @@ internal partial class Module1
 	}
 
 	// the value to the level's value pVal, its WL kind returned: the WL Null for null, 72 when there is no type
-	public static unsafe ushort arx(object pObject, Type pType, IVMExterne* piVM, CXError* pclError, void* pVal, int* pbSpecial)
+	public static unsafe ushort ConvertObjectToLevel(object pObject, Type pType, IVMExterne* piVM, CXError* pclError, void* pVal, int* pbSpecial)
 	{
 		if ((object)pType == null)
 		{
@@ -527,7 +527,7 @@ internal partial class Module1
 		{
 			return TypeNullWL;
 		}
-		ushort num = aru(pObject.GetType(), 0);
+		ushort num = GetWLType(pObject.GetType(), 0);
 		switch (num)
 		{
 			case 1:
@@ -546,7 +546,7 @@ internal partial class Module1
 				*(double*)pVal = (double)pObject;
 				break;
 			case 13:
-				return ark(pVal, (decimal)pObject, piVM);
+				return DecimalToLevel(pVal, (decimal)pObject, piVM);
 			case 15:
 				*(int*)pVal = ((IntPtr)pObject).ToInt32();
 				break;
@@ -554,17 +554,17 @@ internal partial class Module1
 				*(int*)pVal = (char)pObject;
 				break;
 			case 110:
-				arp(StringConstruct((CTString*)pVal), (string)pObject);
+				StringSetManaged(StringConstruct((CTString*)pVal), (string)pObject);
 				break;
 			case 24:
-				DateTime dateTime = asa(pObject);
-				arn((CDateTime*)pVal, ref dateTime);
+				DateTime dateTime = ToDateTime(pObject);
+				DateTimeToWL((CDateTime*)pVal, ref dateTime);
 				break;
 			case 27:
 				*(long*)pVal = ((TimeSpan)pObject).Ticks;
 				break;
 			case DotNetElementClassId:
-				*(int*)pVal = (int)amb(pObject);
+				*(int*)pVal = (int)InstanceConstruct(pObject);
 				*pbSpecial = 1;
 				break;
 			default:

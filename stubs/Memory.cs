@@ -31,7 +31,7 @@ unsafe partial class Module1
                         throw new OutOfMemoryException("no native memory below 2 GiB (mmap gave 0x" + s_nArenaNext.ToString("x") + ")");
                     s_nArenaEnd = s_nArenaNext + ArenaSize;
                 }
-                if (s_nArenaNext + (1L << classe) > s_nArenaEnd) are();
+                if (s_nArenaNext + (1L << classe) > s_nArenaEnd) ThrowOutOfMemory();
                 bloc = (int*)s_nArenaNext;
                 s_nArenaNext += 1L << classe;
             }

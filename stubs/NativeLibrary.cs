@@ -123,7 +123,7 @@ unsafe partial class Module1
 
     public static void ErrorReset(CXError* pclErreur) => StringDestruct(&pclErreur->m_sMessage);
 
-    public static string ErrorMessage(CXError* pclErreur) => arq(StringGet(&pclErreur->m_sMessage));
+    public static string ErrorMessage(CXError* pclErreur) => ToManagedString(StringGet(&pclErreur->m_sMessage));
 
     public static void bgs(CDateTimeBase* p0) => *p0 = default;
     public static int bgr(CDateTimeBase* p0, int p1) => p0->m_nAnnee = (short)p1;

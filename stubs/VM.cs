@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Explicit, Size = 8)]
 struct CTypeCommun { [FieldOffset(0)] public ushort m_nType; }
 
-// +0 the value (20 bytes), +20 its common type, +28 the flag that arx sets
+// +0 the value (20 bytes), +20 its common type, +28 the flag that ConvertObjectToLevel sets
 [StructLayout(LayoutKind.Explicit, Size = 32)]
 unsafe struct CSLevel
 {
@@ -48,7 +48,7 @@ unsafe class CVMEtat
 
 unsafe partial class Module1
 {
-    // the VM's kinds that arv does not list: the Null and the WL array (a CWLCommunArray* in the level)
+    // the VM's kinds that GetNetType does not list: the Null and the WL array (a CWLCommunArray* in the level)
     public const ushort TypeNullWL = 0;
     public const ushort TypeTableauWL = 34;
 
@@ -81,11 +81,11 @@ unsafe partial class Module1
             case 13: pclNiveau->m_nValeur = (int)arj(Convert.ToDecimal(oValeur), gpclAccesVM); break;
             case 16: case 18: case 19: case 21: case 22: case 23: case 110:
                 StringConstruct(&pclNiveau->m_sValeur);
-                arp(&pclNiveau->m_sValeur, (string)oValeur);
+                StringSetManaged(&pclNiveau->m_sValeur, (string)oValeur);
                 break;
             case 24: case 25: case 26: case 128: case 129:
                 DateTime dt = (DateTime)oValeur;
-                arn(&pclNiveau->m_clDateHeure, ref dt);
+                DateTimeToWL(&pclNiveau->m_clDateHeure, ref dt);
                 break;
             case TypeTableauWL: pclNiveau->m_pclTableau = (CWLCommunArray*)(IntPtr)oValeur; break;
             case TypeNullWL: break;
@@ -105,8 +105,8 @@ unsafe partial class Module1
             case 12: return pclNiveau->m_dValeur;
             case 10: return pclNiveau->m_cyValeur;
             case 13: return ((IDecimal*)pclNiveau->m_nValeur)->m_dValeur;
-            case 16: case 18: case 19: case 21: case 22: case 23: case 110: return arq(StringGet(&pclNiveau->m_sValeur));
-            case 24: case 25: case 26: case 128: case 129: return aro(&pclNiveau->m_clDateHeure);
+            case 16: case 18: case 19: case 21: case 22: case 23: case 110: return ToManagedString(StringGet(&pclNiveau->m_sValeur));
+            case 24: case 25: case 26: case 128: case 129: return DateTimeFromWL(&pclNiveau->m_clDateHeure);
             case TypeTableauWL: return (IntPtr)pclNiveau->m_pclTableau;
             case TypeNullWL: return null;
             default: return pclNiveau->m_nValeur;
@@ -138,7 +138,7 @@ unsafe partial class Module1
 
     static int VMErreur(IVMExterne* piVM, string sMessage)
     {
-        arp(&VMEtat(piVM).m_pclErreur->m_sMessage, sMessage);
+        StringSetManaged(&VMEtat(piVM).m_pclErreur->m_sMessage, sMessage);
         return 0;
     }
 

@@ -60,9 +60,9 @@ public unsafe class CallTests
         CSLevel* back = New<CSLevel>();
         object converted = null;
 
-        Assert.Equal(1, Module1.aqf(ref converted, level, null, Operation()));
+        Assert.Equal(1, Module1.ExtractValueArgument(ref converted, level, null, Operation()));
         Assert.IsType(netType, converted);
-        Module1.SetCommonType(&back->m_clTypeCommun, Module1.arx(converted, null, null, back, &back->m_bSpecial));
+        Module1.SetCommonType(&back->m_clTypeCommun, Module1.ConvertObjectToLevel(converted, null, null, back, &back->m_bSpecial));
         Assert.Equal(kindBack, Module1.ayh(back));
         Assert.Equal(Convert.ToString(Module1.LevelGet(level)), Convert.ToString(Module1.LevelGet(back)));
     }
@@ -81,7 +81,7 @@ public unsafe class CallTests
 
         Sample sample = new Sample();
         object samples = null;
-        Assert.Equal(1, Module1.ExtractArgument(ref samples, Stack((Module1.TypeTableauWL, (IntPtr)Module1.CommunArrayNew(65024, new object[] { (int)Module1.amb(sample) }))) - 1, typeof(Sample[]), Operation()));
+        Assert.Equal(1, Module1.ExtractArgument(ref samples, Stack((Module1.TypeTableauWL, (IntPtr)Module1.CommunArrayNew(65024, new object[] { (int)Module1.InstanceConstruct(sample) }))) - 1, typeof(Sample[]), Operation()));
         Assert.Same(sample, ((Sample[])samples)[0]);
 
         STOperationDotNet* operation = Operation();
@@ -94,9 +94,9 @@ public unsafe class CallTests
         Assert.StartsWith("System.BitConverter.ToInt32(System.Byte[],System.Int32): ", Error(failed));
 
         CSLevel* back = New<CSLevel>();
-        Assert.Equal(Module1.TypeNullWL, Module1.arx(null, typeof(string), null, null, back, &back->m_bSpecial));
-        Assert.Equal(72, Module1.arx(null, null, null, back, &back->m_bSpecial));
-        Assert.Equal(65024, Module1.arx(new Sample(), null, null, back, &back->m_bSpecial));
+        Assert.Equal(Module1.TypeNullWL, Module1.ConvertObjectToLevel(null, typeof(string), null, null, back, &back->m_bSpecial));
+        Assert.Equal(72, Module1.ConvertObjectToLevel(null, null, null, back, &back->m_bSpecial));
+        Assert.Equal(65024, Module1.ConvertObjectToLevel(new Sample(), null, null, back, &back->m_bSpecial));
         Assert.IsType<Sample>(Module1.GetInstanceObject((CDotNetInstance*)back->mIdInstObjet));
     }
 
@@ -115,9 +115,9 @@ public unsafe class CallTests
         CDotNetType* type = TypeOf(typeof(Sample));
         fixed (char* psz = "Pick")
         {
-            Assert.Equal(typeof(int), Module1.apl(type, (ushort*)psz, new[] { typeof(int) }, 1, Operation()).GetParameters()[0].ParameterType);
-            Assert.Equal(typeof(long), Module1.apl(type, (ushort*)psz, new[] { typeof(long) }, 1, Operation()).GetParameters()[0].ParameterType);
-            Assert.Null(Module1.apl(type, (ushort*)psz, new[] { typeof(Sample) }, 1, Operation()));
+            Assert.Equal(typeof(int), Module1.FindBestMethod(type, (ushort*)psz, new[] { typeof(int) }, 1, Operation()).GetParameters()[0].ParameterType);
+            Assert.Equal(typeof(long), Module1.FindBestMethod(type, (ushort*)psz, new[] { typeof(long) }, 1, Operation()).GetParameters()[0].ParameterType);
+            Assert.Null(Module1.FindBestMethod(type, (ushort*)psz, new[] { typeof(Sample) }, 1, Operation()));
         }
     }
 

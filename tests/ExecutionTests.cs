@@ -5,7 +5,7 @@ using static Support;
 
 public unsafe class ExecutionTests
 {
-    static IDotNetInstance* Instance(object value) => Module1.amb(value);
+    static IDotNetInstance* Instance(object value) => Module1.InstanceConstruct(value);
 
     static STOperationDotNet* Operator(string name)
     {
@@ -75,7 +75,7 @@ public unsafe class ExecutionTests
         Assert.Equal("op_Addition is not defined for (System.Version, System.Version)", Error(operation));
     }
 
-    static CDotNetStream* Wrap(byte[] bytes) => Module1.aqr((CDotNetStream*)Module1.@new(20), new MemoryStream(bytes), "memory");
+    static CDotNetStream* Wrap(byte[] bytes) => Module1.StreamConstruct((CDotNetStream*)Module1.@new(20), new MemoryStream(bytes), "memory");
 
     [Fact]
     public void ReadsAStream()
@@ -84,10 +84,10 @@ public unsafe class ExecutionTests
         byte* buffer = stackalloc byte[8];
         uint read;
 
-        Assert.Equal(("memory", 5L), (Str(Module1.aqn(stream)), Module1.aqw(stream)));
-        Assert.Equal(1, Module1.aqt(stream, buffer, 3, &read));
-        Assert.Equal((3u, 1, 3, 3L), (read, (int)buffer[0], (int)buffer[2], Module1.aqv(stream)));
-        Module1.aqs(stream);
+        Assert.Equal(("memory", 5L), (Str(Module1.GetStreamName(stream)), Module1.GetStreamLength(stream)));
+        Assert.Equal(1, Module1.StreamRead(stream, buffer, 3, &read));
+        Assert.Equal((3u, 1, 3, 3L), (read, (int)buffer[0], (int)buffer[2], Module1.GetStreamPosition(stream)));
+        Module1.StreamDestructor(stream);
     }
 
     [Fact]
@@ -97,9 +97,9 @@ public unsafe class ExecutionTests
         byte* buffer = stackalloc byte[8];
         uint read;
 
-        Module1.aqu(stream, -2, 2);
-        Assert.Equal(3L, Module1.aqv(stream));
-        Module1.aqt(stream, buffer, 8, &read);
+        Module1.StreamSeek(stream, -2, 2);
+        Assert.Equal(3L, Module1.GetStreamPosition(stream));
+        Module1.StreamRead(stream, buffer, 8, &read);
         Assert.Equal((2u, 4, 5), (read, (int)buffer[0], (int)buffer[1]));
     }
 }

@@ -8,7 +8,7 @@ static unsafe class Support
 {
     public static T* New<T>() where T : unmanaged => (T*)Module1.@new((uint)sizeof(T));
 
-    public static string Str(ushort* psz) => Module1.arq(psz);
+    public static string Str(ushort* psz) => Module1.ToManagedString(psz);
 
     public static CDotNetType* TypeOf(Type type) => Module1.TypeConstruct(New<CDotNetType>(), type);
 
