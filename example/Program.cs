@@ -122,7 +122,7 @@ static unsafe class Program
         CDotNetType* type = LoadType(assemblyName, typeName);
         CWideString* name = New<CWideString>(), fullName = New<CWideString>();
         Module1.GetTypeAssemblyNames(type, name, fullName);
-        Console.WriteLine($"type {Str(Module1.GetTypeFullName(type))}\n  namespace: {Str(Module1.GetTypeNamespace(type))}\n  assembly: {Str(Module1.azg(name))} ({Str(Module1.azg(fullName))})\n  public: {YesNo(Module1.IsTypePublic(type))}");
+        Console.WriteLine($"type {Str(Module1.GetTypeFullName(type))}\n  namespace: {Str(Module1.GetTypeNamespace(type))}\n  assembly: {Str(Module1.WideStringGet(name))} ({Str(Module1.WideStringGet(fullName))})\n  public: {YesNo(Module1.IsTypePublic(type))}");
         Console.WriteLine($"  methods: {Module1.GetTypeMethodCount(type)}, fields: {Module1.GetTypeFieldCount(type)}, properties: {Module1.GetTypePropertyCount(type)}, constructors: {Module1.GetTypeConstructorCount(type)}, nested types: {Module1.GetTypeNestedTypeCount(type)}");
         if (typeName.Contains('['))
         {
@@ -202,7 +202,7 @@ static unsafe class Program
 
     static string Show(CSLevel* level)
     {
-        ushort kind = Module1.ayh(level);
+        ushort kind = Module1.LevelGetType(level);
         object value = kind == 65024 ? Module1.GetInstanceObject((CDotNetInstance*)level->mIdInstObjet) : Module1.LevelGet(level);
         string text = kind == Module1.TypeNullWL ? "Null" : kind == 1 ? ((int)value != 0).ToString() : kind == 27 ? new TimeSpan((long)value).ToString()
             : value is DateTime date ? date.ToString("yyyy-MM-ddTHH:mm:ss.fff", Inv) : Convert.ToString(value, Inv);

@@ -42,7 +42,7 @@ static unsafe class WlApplication
     // procedure 2 of Calcul: attached to an event, it tells what it received
     static void Received(CSLevel* parameters, int count, CSLevel* result)
     {
-        string[] received = Enumerable.Range(0, count).Select(n => Module1.ayh(parameters + n) == 65024
+        string[] received = Enumerable.Range(0, count).Select(n => Module1.LevelGetType(parameters + n) == 65024
             ? Module1.GetInstanceObject((CDotNetInstance*)parameters[n].mIdInstObjet).GetType().ToString() : Convert.ToString(Module1.LevelGet(parameters + n))).ToArray();
         Console.WriteLine($"event procedure received: {string.Join(", ", received)}");
     }

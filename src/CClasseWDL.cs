@@ -22,7 +22,7 @@ namespace WL
 
         public static unsafe void xThrowVMError()
         {
-            ushort* pszErrorMsg = Module1.bgc(Module1.gpclAccesVM);
+            ushort* pszErrorMsg = Module1.VMErrorMessage(Module1.gpclAccesVM);
             Module1.ThrowError(pszErrorMsg);
         }
 
@@ -48,17 +48,17 @@ namespace WL
 
         public static unsafe void TermVM()
         {
-            Module1.baf(Module1.gpclAccesVM);
+            Module1.VMStop(Module1.gpclAccesVM);
         }
 
         public static unsafe void PrepareAppel()
         {
-            Module1.baq(Module1.gpclAccesVM);
+            Module1.VMClearParameters(Module1.gpclAccesVM);
         }
 
         public static unsafe void TermineAppel()
         {
-            Module1.baq(Module1.gpclAccesVM);
+            Module1.VMClearParameters(Module1.gpclAccesVM);
         }
 
         public void AlloueInstance(string psClasse)
@@ -73,7 +73,7 @@ namespace WL
 
         public static unsafe void AppelMethodeStatique(int nContext, ulong qwIdObjet, uint dwIdCode, int nOptions)
         {
-            if (Module1.bav(Module1.gpclAccesVM, (uint)nContext, qwIdObjet, dwIdCode, nOptions) == 0)
+            if (Module1.VMCallProcedure(Module1.gpclAccesVM, (uint)nContext, qwIdObjet, dwIdCode, nOptions) == 0)
             {
                 xThrowVMError();
             }

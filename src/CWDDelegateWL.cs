@@ -61,7 +61,7 @@ namespace WL
         protected unsafe object ExecuteDelegate(Type pType)
         {
             object result = null;
-            if (Module1.azu(Module1.gpclAccesVM, (uint)m_nObjectID.ToInt32(), (uint)m_nMethodID.ToInt32()) == 0)
+            if (Module1.VMCallMethod(Module1.gpclAccesVM, (uint)m_nObjectID.ToInt32(), (uint)m_nMethodID.ToInt32()) == 0)
             {
                 CClasseWDL.xThrowVMError();
             }

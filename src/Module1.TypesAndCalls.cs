@@ -346,7 +346,7 @@ unsafe partial class Module1
 
     public static void ExceptionRelease(CDotNetException* i)
     {
-        avj((CAddRefRelease*)(((byte*)(i)) - 8));
+        AddRefReleaseRelease((CAddRefRelease*)(((byte*)(i)) - 8));
     }
 
     public static void* ExceptionAsObject(CDotNetException* i)
@@ -572,12 +572,12 @@ unsafe partial class Module1
     {
         ushort* ret;
 
-        if (azf((CWideString*)&i->m_csChgtFullName) != 0)
+        if (WideStringIsEmpty((CWideString*)&i->m_csChgtFullName) != 0)
         {
             //  on doit changer szName 
             StringSetManaged((CWideString*)&i->m_csChgtFullName, TypeFromHandle((TypeHandle*)&i->m_ptTypeEncapsule).FullName);
         }
-        ret = (azg((CWideString*)&i->m_csChgtFullName));
+        ret = (WideStringGet((CWideString*)&i->m_csChgtFullName));
         return ret;
     }
 
@@ -818,14 +818,14 @@ unsafe partial class Module1
         int bRetColl;
 
         // Si le type  JavaScript est d'un type commun :
-        if (azb((CTypeCommun*)&pclNiveauPile->m_clTypeCommun) != 0)
+        if (CommonTypeIsNull((CTypeCommun*)&pclNiveauPile->m_clTypeCommun) != 0)
         {
             ppObjectOUT = null;
             bRetColl = 1;
         }
         else
         {
-            if (ayh(pclNiveauPile) == DotNetElementClassId)
+            if (LevelGetType(pclNiveauPile) == DotNetElementClassId)
             {
 
                 bRetColl = ExtractInstanceArgument(
@@ -877,13 +877,13 @@ unsafe partial class Module1
     {
         object gcObj = null;
         System.Type ret;
-        if (azb((CTypeCommun*)&pclPile->m_clTypeCommun) != 0)
+        if (CommonTypeIsNull((CTypeCommun*)&pclPile->m_clTypeCommun) != 0)
         {
             ret = typeof(object);
         }
         else
         {
-            ushort nIdPile = (ayh(pclPile));
+            ushort nIdPile = (LevelGetType(pclPile));
 
             if (nIdPile == DotNetElementClassId)
             {
@@ -1078,7 +1078,7 @@ unsafe partial class Module1
     {
         if (pgcTypeVoulu != null && pgcTypeVoulu.IsByRef)
             pgcTypeVoulu = pgcTypeVoulu.GetElementType();
-        switch (ayh(pclNiveau))
+        switch (LevelGetType(pclNiveau))
         {
             case 1: ppObjectOUT = pclNiveau->m_nValeur != 0; break;
             case 2: ppObjectOUT = (byte)pclNiveau->m_nValeur; break;

@@ -200,26 +200,26 @@ internal partial class Module1
 
 	public static unsafe ushort DecimalToLevel(void* pVal, decimal stDecimal, IVMExterne* piVM)
 	{
-		IDecimal* ptr = arj(stDecimal, piVM);
+		IDecimal* ptr = VMNewDecimal(stDecimal, piVM);
 		*(int*)pVal = (int)ptr;
 		return 13;
 	}
 
 	public static unsafe void DateTimeToWL(CDateTime* pclWLDateTime, ref DateTime pNetDateTime)
 	{
-		bgs((CDateTimeBase*)pclWLDateTime);
-		bgr((CDateTimeBase*)pclWLDateTime, pNetDateTime.Year);
-		bgq((CDateTimeBase*)pclWLDateTime, pNetDateTime.Month);
-		bgp((CDateTimeBase*)pclWLDateTime, pNetDateTime.Day);
-		bgo((CDateTimeBase*)pclWLDateTime, pNetDateTime.Hour);
-		bgn((CDateTimeBase*)pclWLDateTime, pNetDateTime.Minute);
-		bgm((CDateTimeBase*)pclWLDateTime, pNetDateTime.Second);
-		bgl((CDateTimeBase*)pclWLDateTime, pNetDateTime.Millisecond);
+		DateTimeReset((CDateTimeBase*)pclWLDateTime);
+		DateTimeSetYear((CDateTimeBase*)pclWLDateTime, pNetDateTime.Year);
+		DateTimeSetMonth((CDateTimeBase*)pclWLDateTime, pNetDateTime.Month);
+		DateTimeSetDay((CDateTimeBase*)pclWLDateTime, pNetDateTime.Day);
+		DateTimeSetHour((CDateTimeBase*)pclWLDateTime, pNetDateTime.Hour);
+		DateTimeSetMinute((CDateTimeBase*)pclWLDateTime, pNetDateTime.Minute);
+		DateTimeSetSecond((CDateTimeBase*)pclWLDateTime, pNetDateTime.Second);
+		DateTimeSetMillisecond((CDateTimeBase*)pclWLDateTime, pNetDateTime.Millisecond);
 	}
 
 	public static unsafe object DateTimeFromWL(CDateTime* pclWLDateTime)
 	{
-		DateTime dateTime = new DateTime(bgt((CDateTimeBase*)pclWLDateTime), bgu((CDateTimeBase*)pclWLDateTime), bgv((CDateTimeBase*)pclWLDateTime), bgw((CDateTimeBase*)pclWLDateTime), bgx((CDateTimeBase*)pclWLDateTime), bgy((CDateTimeBase*)pclWLDateTime), bgz((CDateTimeBase*)pclWLDateTime));
+		DateTime dateTime = new DateTime(DateTimeGetYear((CDateTimeBase*)pclWLDateTime), DateTimeGetMonth((CDateTimeBase*)pclWLDateTime), DateTimeGetDay((CDateTimeBase*)pclWLDateTime), DateTimeGetHour((CDateTimeBase*)pclWLDateTime), DateTimeGetMinute((CDateTimeBase*)pclWLDateTime), DateTimeGetSecond((CDateTimeBase*)pclWLDateTime), DateTimeGetMillisecond((CDateTimeBase*)pclWLDateTime));
 		object obj = dateTime;
 		return obj;
 	}
@@ -249,7 +249,7 @@ internal partial class Module1
 		ushort* ptr = null;
 		IntPtr num = Marshal.StringToHGlobalUni(clIn);
 		ptr = (ushort*)(void*)num;
-		azo(pclOut, ptr);
+		WideStringAssign(pclOut, ptr);
 		IntPtr hglobal = new IntPtr(ptr);
 		Marshal.FreeHGlobal(hglobal);
 	}
@@ -297,7 +297,7 @@ internal partial class Module1
 		int arrayRank = 0;
 		Array array = null;
 		int[] lengths = null;
-		arrayRank = bhc(pclWLArray);
+		arrayRank = CommunArrayDimensionCount(pclWLArray);
 		if (arrayRank == 0)
 		{
 			array = null;
@@ -305,7 +305,7 @@ internal partial class Module1
 		else
 		{
 			lengths = new int[arrayRank];
-			int* ptr = bhd(pclWLArray);
+			int* ptr = CommunArrayDimensions(pclWLArray);
 			int num = 0;
 			while (num < arrayRank)
 			{

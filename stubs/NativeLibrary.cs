@@ -75,15 +75,15 @@ unsafe partial class Module1
         return -1;
     }
 
-    public static int azo(CWideString* p0, ushort* p1)
+    public static int WideStringAssign(CWideString* p0, ushort* p1)
     {
         StringAssign(&p0->m_sTexte, p1);
         return 1;
     }
 
-    public static int azf(CWideString* p0) => StringIsEmpty(&p0->m_sTexte);
+    public static int WideStringIsEmpty(CWideString* p0) => StringIsEmpty(&p0->m_sTexte);
 
-    public static ushort* azg(CWideString* p0) => StringGet(&p0->m_sTexte);
+    public static ushort* WideStringGet(CWideString* p0) => StringGet(&p0->m_sTexte);
 
     [System.Runtime.CompilerServices.SpecialName]
     public static CTableauDeBuffer* BufferArrayConstruct(CTableauDeBuffer* tab, int nTailleElement)
@@ -125,21 +125,21 @@ unsafe partial class Module1
 
     public static string ErrorMessage(CXError* pclErreur) => ToManagedString(StringGet(&pclErreur->m_sMessage));
 
-    public static void bgs(CDateTimeBase* p0) => *p0 = default;
-    public static int bgr(CDateTimeBase* p0, int p1) => p0->m_nAnnee = (short)p1;
-    public static int bgq(CDateTimeBase* p0, int p1) => p0->m_nMois = (byte)p1;
-    public static int bgp(CDateTimeBase* p0, int p1) => p0->m_nJour = (byte)p1;
-    public static int bgo(CDateTimeBase* p0, int p1) => p0->m_nHeure = (byte)p1;
-    public static int bgn(CDateTimeBase* p0, int p1) => p0->m_nMinute = (byte)p1;
-    public static int bgm(CDateTimeBase* p0, int p1) => p0->m_nSeconde = (byte)p1;
-    public static int bgl(CDateTimeBase* p0, int p1) => p0->m_nMilliSeconde = (short)p1;
-    public static int bgt(CDateTimeBase* p0) => p0->m_nAnnee;
-    public static int bgu(CDateTimeBase* p0) => p0->m_nMois;
-    public static int bgv(CDateTimeBase* p0) => p0->m_nJour;
-    public static int bgw(CDateTimeBase* p0) => p0->m_nHeure;
-    public static int bgx(CDateTimeBase* p0) => p0->m_nMinute;
-    public static int bgy(CDateTimeBase* p0) => p0->m_nSeconde;
-    public static int bgz(CDateTimeBase* p0) => p0->m_nMilliSeconde;
+    public static void DateTimeReset(CDateTimeBase* p0) => *p0 = default;
+    public static int DateTimeSetYear(CDateTimeBase* p0, int p1) => p0->m_nAnnee = (short)p1;
+    public static int DateTimeSetMonth(CDateTimeBase* p0, int p1) => p0->m_nMois = (byte)p1;
+    public static int DateTimeSetDay(CDateTimeBase* p0, int p1) => p0->m_nJour = (byte)p1;
+    public static int DateTimeSetHour(CDateTimeBase* p0, int p1) => p0->m_nHeure = (byte)p1;
+    public static int DateTimeSetMinute(CDateTimeBase* p0, int p1) => p0->m_nMinute = (byte)p1;
+    public static int DateTimeSetSecond(CDateTimeBase* p0, int p1) => p0->m_nSeconde = (byte)p1;
+    public static int DateTimeSetMillisecond(CDateTimeBase* p0, int p1) => p0->m_nMilliSeconde = (short)p1;
+    public static int DateTimeGetYear(CDateTimeBase* p0) => p0->m_nAnnee;
+    public static int DateTimeGetMonth(CDateTimeBase* p0) => p0->m_nMois;
+    public static int DateTimeGetDay(CDateTimeBase* p0) => p0->m_nJour;
+    public static int DateTimeGetHour(CDateTimeBase* p0) => p0->m_nHeure;
+    public static int DateTimeGetMinute(CDateTimeBase* p0) => p0->m_nMinute;
+    public static int DateTimeGetSecond(CDateTimeBase* p0) => p0->m_nSeconde;
+    public static int DateTimeGetMillisecond(CDateTimeBase* p0) => p0->m_nMilliSeconde;
 
     [System.Runtime.CompilerServices.SpecialName]
     public static CAddRefRelease* AddRefReleaseConstruct(CAddRefRelease* p, Action pfnDetruit)
@@ -151,7 +151,7 @@ unsafe partial class Module1
 
     public static void AddRefReleaseAddRef(CAddRefRelease* p) => p->m_nRef++;
 
-    public static int avj(CAddRefRelease* p)
+    public static int AddRefReleaseRelease(CAddRefRelease* p)
     {
         int nRef = --p->m_nRef;
         if (nRef == 0)
@@ -164,9 +164,9 @@ unsafe partial class Module1
         return nRef;
     }
 
-    public static int bhc(CWLCommunArray* p0) => p0->m_nNbDimension;
+    public static int CommunArrayDimensionCount(CWLCommunArray* p0) => p0->m_nNbDimension;
 
-    public static int* bhd(CWLCommunArray* p0) => p0->m_tabDimension;
+    public static int* CommunArrayDimensions(CWLCommunArray* p0) => p0->m_tabDimension;
 
     // the level at the 1-based position tabPos (one index a dimension)
     public static CSLevel* CommunArrayElement(CWLCommunArray* p0, int* tabPos)

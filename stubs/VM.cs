@@ -54,13 +54,13 @@ unsafe partial class Module1
 
     public static IVMExterne* gpclAccesVM;
 
-    public static ushort ayh(CSLevel* pclNiveau) => pclNiveau->m_clTypeCommun.m_nType;
+    public static ushort LevelGetType(CSLevel* pclNiveau) => pclNiveau->m_clTypeCommun.m_nType;
 
-    public static int azb(CTypeCommun* pclType) => pclType->m_nType == TypeNullWL ? 1 : 0;
+    public static int CommonTypeIsNull(CTypeCommun* pclType) => pclType->m_nType == TypeNullWL ? 1 : 0;
 
     public static void SetCommonType(CTypeCommun* pclType, ushort nType) => pclType->m_nType = nType;
 
-    public static IDecimal* arj(decimal stDecimal, IVMExterne* piVM)
+    public static IDecimal* VMNewDecimal(decimal stDecimal, IVMExterne* piVM)
     {
         IDecimal* pclDecimal = (IDecimal*)@new((uint)sizeof(IDecimal));
         pclDecimal->m_dValeur = stDecimal;
@@ -78,7 +78,7 @@ unsafe partial class Module1
             case 11: pclNiveau->m_fValeur = Convert.ToSingle(oValeur); break;
             case 12: pclNiveau->m_dValeur = Convert.ToDouble(oValeur); break;
             case 10: pclNiveau->m_cyValeur = Convert.ToDecimal(oValeur); break;
-            case 13: pclNiveau->m_nValeur = (int)arj(Convert.ToDecimal(oValeur), gpclAccesVM); break;
+            case 13: pclNiveau->m_nValeur = (int)VMNewDecimal(Convert.ToDecimal(oValeur), gpclAccesVM); break;
             case 16: case 18: case 19: case 21: case 22: case 23: case 110:
                 StringConstruct(&pclNiveau->m_sValeur);
                 StringSetManaged(&pclNiveau->m_sValeur, (string)oValeur);
@@ -96,7 +96,7 @@ unsafe partial class Module1
 
     public static object LevelGet(CSLevel* pclNiveau)
     {
-        switch (ayh(pclNiveau))
+        switch (LevelGetType(pclNiveau))
         {
             case 5: return (ulong)pclNiveau->m_llValeur;
             case 9: case 27: return pclNiveau->m_llValeur;
@@ -153,18 +153,18 @@ unsafe partial class Module1
         foreach (string sFichier in new[] { sBibliotheque, sProjet })
             if (sFichier != null && !System.IO.File.Exists(sFichier))
                 return VMErreur(piVM, sVM + ": cannot open " + sFichier);
-        return sProjet == null || !s_tabProcedure.ContainsKey((0, 0)) ? 1 : bav(piVM, 0, 0, 0, 0);
+        return sProjet == null || !s_tabProcedure.ContainsKey((0, 0)) ? 1 : VMCallProcedure(piVM, 0, 0, 0, 0);
     }
 
-    public static void baf(IVMExterne* piVM)
+    public static void VMStop(IVMExterne* piVM)
     {
         GCHandle.FromIntPtr(new IntPtr(piVM->m_hEtat)).Free();
         delete(piVM);
     }
 
-    public static ushort* bgc(IVMExterne* piVM) => StringGet(&VMError(piVM)->m_sMessage);
+    public static ushort* VMErrorMessage(IVMExterne* piVM) => StringGet(&VMError(piVM)->m_sMessage);
 
-    public static void baq(IVMExterne* piVM)
+    public static void VMClearParameters(IVMExterne* piVM)
     {
         foreach (IntPtr pclParametre in VMEtat(piVM).m_tabParametre) delete((void*)pclParametre);
         VMEtat(piVM).m_tabParametre.Clear();
@@ -179,8 +179,8 @@ unsafe partial class Module1
 
     public static CSLevel* VMReturnedValue(IVMExterne* piVM) => VMEtat(piVM).m_pclRetour;
 
-    // runs the declared procedure on the parameters pushed since the last baq
-    public static int bav(IVMExterne* piVM, uint nContext, ulong qwIdObjet, uint dwIdCode, int nOptions)
+    // runs the declared procedure on the parameters pushed since the last VMClearParameters
+    public static int VMCallProcedure(IVMExterne* piVM, uint nContext, ulong qwIdObjet, uint dwIdCode, int nOptions)
     {
         CVMEtat clEtat = VMEtat(piVM);
         if (!s_tabProcedure.TryGetValue((qwIdObjet, dwIdCode), out ProcedureWL pfnProcedure))
@@ -204,7 +204,7 @@ unsafe partial class Module1
         }
     }
 
-    public static int azu(IVMExterne* piVM, uint nIdObjet, uint nIdMethode) => bav(piVM, 0, nIdObjet, nIdMethode, 0);
+    public static int VMCallMethod(IVMExterne* piVM, uint nIdObjet, uint nIdMethode) => VMCallProcedure(piVM, 0, nIdObjet, nIdMethode, 0);
 
     public static long VMAllocateInstance(IVMExterne* piVM, int nContext, string sClasse)
     {
@@ -221,13 +221,13 @@ unsafe partial class Module1
         if (bSet == 0)
         {
             if (!clEtat.m_tabMembre.TryGetValue(sCle, out IntPtr pclValeur)) return VMErreur(piVM, "unknown member " + sCle);
-            LevelSet(clEtat.m_pclRetour, ayh((CSLevel*)pclValeur), LevelGet((CSLevel*)pclValeur));
+            LevelSet(clEtat.m_pclRetour, LevelGetType((CSLevel*)pclValeur), LevelGet((CSLevel*)pclValeur));
             return 1;
         }
         if (clEtat.m_tabParametre.Count == 0) return VMErreur(piVM, "no value for " + sCle);
         CSLevel* pclParametre = (CSLevel*)clEtat.m_tabParametre[clEtat.m_tabParametre.Count - 1];
         if (!clEtat.m_tabMembre.ContainsKey(sCle)) clEtat.m_tabMembre[sCle] = (IntPtr)@new((uint)sizeof(CSLevel));
-        LevelSet((CSLevel*)clEtat.m_tabMembre[sCle], ayh(pclParametre), LevelGet(pclParametre));
+        LevelSet((CSLevel*)clEtat.m_tabMembre[sCle], LevelGetType(pclParametre), LevelGet(pclParametre));
         return 1;
     }
 }

@@ -28,11 +28,11 @@ public unsafe class CallTests
         CSLevel* stack = Stack((8, 3), (8, 7));
 
         Assert.Equal(1, Invoke(TypeOf(typeof(Math)), "Max", null, stack, 2, Operation()));
-        Assert.Equal((8, (object)7), (Module1.ayh(stack), Module1.LevelGet(stack)));
+        Assert.Equal((8, (object)7), (Module1.LevelGetType(stack), Module1.LevelGet(stack)));
 
         CSLevel* big = Stack((110, "4000000000"));
         Assert.Equal(1, Invoke(TypeOf(typeof(Convert)), "ToUInt32", null, big, 1, Operation()));
-        Assert.Equal((4, (object)4000000000u), (Module1.ayh(big), Module1.LevelGet(big)));
+        Assert.Equal((4, (object)4000000000u), (Module1.LevelGetType(big), Module1.LevelGet(big)));
     }
 
     [Theory]
@@ -63,7 +63,7 @@ public unsafe class CallTests
         Assert.Equal(1, Module1.ExtractValueArgument(ref converted, level, null, Operation()));
         Assert.IsType(netType, converted);
         Module1.SetCommonType(&back->m_clTypeCommun, Module1.ConvertObjectToLevel(converted, null, null, back, &back->m_bSpecial));
-        Assert.Equal(kindBack, Module1.ayh(back));
+        Assert.Equal(kindBack, Module1.LevelGetType(back));
         Assert.Equal(Convert.ToString(Module1.LevelGet(level)), Convert.ToString(Module1.LevelGet(back)));
     }
 

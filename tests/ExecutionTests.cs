@@ -46,11 +46,11 @@ public unsafe class ExecutionTests
         CSLevel* level = New<CSLevel>();
 
         Assert.Equal(1, Module1.PushInstanceValue(execution, instance, level, Operation()));
-        Assert.Equal((27, (object)TimeSpan.FromSeconds(2).Ticks), (Module1.ayh(level), Module1.LevelGet(level)));
+        Assert.Equal((27, (object)TimeSpan.FromSeconds(2).Ticks), (Module1.LevelGetType(level), Module1.LevelGet(level)));
 
         Module1.ReleaseInstanceObject((CDotNetInstance*)instance, Operation());
         Assert.Equal(0, Module1.PushInstanceValue(execution, instance, level, Operation()));
-        Assert.Equal(72, Module1.ayh(level));
+        Assert.Equal(72, Module1.LevelGetType(level));
     }
 
     [Fact]

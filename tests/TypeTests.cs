@@ -11,7 +11,7 @@ public unsafe class TypeTests
         CDotNetType* type = TypeOf(typeof(Sample));
         CWideString* assemblyName = New<CWideString>(), assemblyFullName = New<CWideString>();
         Module1.GetTypeAssemblyNames(type, assemblyName, assemblyFullName);
-        Assert.Equal(("Sample", "", "tests"), (Str(Module1.GetTypeFullName(type)), Str(Module1.GetTypeNamespace(type)), Str(Module1.azg(assemblyName))));
+        Assert.Equal(("Sample", "", "tests"), (Str(Module1.GetTypeFullName(type)), Str(Module1.GetTypeNamespace(type)), Str(Module1.WideStringGet(assemblyName))));
 
         CDotNetMethod* method = Module1.MethodConstruct(New<CDotNetMethod>(), typeof(Sample).GetMethod("Add"));
         Assert.Equal(("Add", "Int32", "System.Int32", 3, "Add(System.Int32,System.Int32&,System.String&)"),

@@ -23,7 +23,7 @@ public unsafe class WLTests : IDisposable
 
     static void Receive(CSLevel* parameters, int count, CSLevel* result)
     {
-        received = Enumerable.Range(0, count).Select(n => Module1.ayh(parameters + n) == 65024 ? Module1.GetInstanceObject((CDotNetInstance*)parameters[n].mIdInstObjet) : Module1.LevelGet(parameters + n)).ToArray();
+        received = Enumerable.Range(0, count).Select(n => Module1.LevelGetType(parameters + n) == 65024 ? Module1.GetInstanceObject((CDotNetInstance*)parameters[n].mIdInstObjet) : Module1.LevelGet(parameters + n)).ToArray();
     }
 
     readonly string library = Path.GetTempFileName();
