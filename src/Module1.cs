@@ -64,8 +64,7 @@ internal partial class Module1
 
 	public static unsafe ushort* GetStreamName(CDotNetStream* i)
 	{
-		ushort* result = StringGet((CTString*)((byte*)i + 16));
-		return result;
+		return StringGet((CTString*)((byte*)i + 16));
 	}
 
 	public static unsafe void aqo(CDotNetStream* i)
@@ -164,33 +163,22 @@ internal partial class Module1
 
 	public static unsafe void ThrowError(ushort* pszErrorMsg)
 	{
-		string message = null;
-		message = Module1.ToManagedString(pszErrorMsg);
-		throw new Exception(message);
+		throw new Exception(ToManagedString(pszErrorMsg));
 	}
 
 	public static unsafe void GetAssemblyPath(CTString* clstrPath)
 	{
-		string path = null;
-		Assembly assembly = null;
-		path = null;
-		assembly = Assembly.GetCallingAssembly();
-		path = assembly.Location;
-		StringSetManaged(clstrPath, path);
+		StringSetManaged(clstrPath, Assembly.GetCallingAssembly().Location);
 	}
 
 	public static unsafe void GetAssemblyPath(Assembly pCallingAssembly, CTString* clstrPath)
 	{
-		string cpath = null;
-		cpath = pCallingAssembly.Location;
-		StringSetManaged(clstrPath, cpath);
+		StringSetManaged(clstrPath, pCallingAssembly.Location);
 	}
 
 	public static unsafe void GetExceptionText(CTString* cszMessage, Exception pEx)
 	{
-		string cszMessage2 = null;
-		cszMessage2 = pEx.ToString();
-		StringSetManaged(cszMessage, cszMessage2);
+		StringSetManaged(cszMessage, pEx.ToString());
 	}
 
 	public static unsafe void GetExceptionMessage(CTString* cszMessage, Exception pEx)
@@ -220,54 +208,38 @@ internal partial class Module1
 	public static unsafe object DateTimeFromWL(CDateTime* pclWLDateTime)
 	{
 		DateTime dateTime = new DateTime(DateTimeGetYear((CDateTimeBase*)pclWLDateTime), DateTimeGetMonth((CDateTimeBase*)pclWLDateTime), DateTimeGetDay((CDateTimeBase*)pclWLDateTime), DateTimeGetHour((CDateTimeBase*)pclWLDateTime), DateTimeGetMinute((CDateTimeBase*)pclWLDateTime), DateTimeGetSecond((CDateTimeBase*)pclWLDateTime), DateTimeGetMillisecond((CDateTimeBase*)pclWLDateTime));
-		object obj = dateTime;
-		return obj;
+		return dateTime;
 	}
 
 	public static unsafe void StringSetManaged(CTString* clOut, string clIn)
 	{
-		ushort* ptr = null;
-		IntPtr num = Marshal.StringToHGlobalUni(clIn);
-		ptr = (ushort*)(void*)num;
-		StringAssign(clOut, ptr);
-		IntPtr hglobal = new IntPtr(ptr);
-		Marshal.FreeHGlobal(hglobal);
+		IntPtr buffer = Marshal.StringToHGlobalUni(clIn);
+		StringAssign(clOut, (ushort*)buffer);
+		Marshal.FreeHGlobal(buffer);
 	}
 
 	public static unsafe void StringSetManaged(CAnsiString* pclOut, string clIn)
 	{
-		sbyte* ptr = null;
-		IntPtr num = Marshal.StringToHGlobalAnsi(clIn);
-		ptr = (sbyte*)(void*)num;
-		bhz(pclOut, ptr);
-		IntPtr hglobal = new IntPtr(ptr);
-		Marshal.FreeHGlobal(hglobal);
+		IntPtr buffer = Marshal.StringToHGlobalAnsi(clIn);
+		bhz(pclOut, (sbyte*)buffer);
+		Marshal.FreeHGlobal(buffer);
 	}
 
 	public static unsafe void StringSetManaged(CWideString* pclOut, string clIn)
 	{
-		ushort* ptr = null;
-		IntPtr num = Marshal.StringToHGlobalUni(clIn);
-		ptr = (ushort*)(void*)num;
-		WideStringAssign(pclOut, ptr);
-		IntPtr hglobal = new IntPtr(ptr);
-		Marshal.FreeHGlobal(hglobal);
+		IntPtr buffer = Marshal.StringToHGlobalUni(clIn);
+		WideStringAssign(pclOut, (ushort*)buffer);
+		Marshal.FreeHGlobal(buffer);
 	}
 
 	public static unsafe string ToManagedString(sbyte* pszIn)
 	{
-		string result = null;
-		IntPtr ptr = new IntPtr(pszIn);
-		result = Marshal.PtrToStringAnsi(ptr);
-		return result;
+		return Marshal.PtrToStringAnsi(new IntPtr(pszIn));
 	}
 
 	public static unsafe string ToManagedString(ushort* pszIn)
 	{
-		string result = null;
-		IntPtr ptr = new IntPtr(pszIn);
-		result = Marshal.PtrToStringUni(ptr);
-		return result;
+		return Marshal.PtrToStringUni(new IntPtr(pszIn));
 	}
 
 	public static unsafe int NextArrayPosition(int nDimNbr, int* tabDimPosWL, int[] gctabDimPosNet, int* tabDimStart, int* tabDimStop)
@@ -324,8 +296,7 @@ internal partial class Module1
 
 	public static ushort GetWLType(object pNetObject, int bCompatibleAnsi16)
 	{
-		ushort num = GetWLType(pNetObject.GetType(), bCompatibleAnsi16);
-		return num;
+		return GetWLType(pNetObject.GetType(), bCompatibleAnsi16);
 	}
 
 	public static Type GetNetType(ushort eType)
@@ -395,26 +366,17 @@ internal partial class Module1
 
 	public static unsafe ushort ConvertObjectToLevel(object pObject, IVMExterne* piVM, CXError* pclError, void* pVal, int* pbSpecial)
 	{
-		Type type = null;
-		if (pObject != null)
-		{
-			type = pObject.GetType();
-		}
-		ushort num = ConvertObjectToLevel(pObject, type, piVM, pclError, pVal, pbSpecial);
-		return num;
+		return ConvertObjectToLevel(pObject, pObject?.GetType(), piVM, pclError, pVal, pbSpecial);
 	}
 
 	public static DateTime ToDateTime(object pNetObject)
 	{
-		DateTime result = (DateTime)pNetObject;
-		return result;
+		return (DateTime)pNetObject;
 	}
 
 	public static Array ToArray(object pNetObject)
 	{
-		Array result = null;
-		result = pNetObject as Array;
-		return result;
+		return pNetObject as Array;
 	}
 
 	public static void ThrowError(uint nErreur)
