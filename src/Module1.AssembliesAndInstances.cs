@@ -19,7 +19,7 @@ internal partial class Module1
             delete((void*)assembly);
         }
 
-        return (void*)assembly;
+        return assembly;
     }
     public static unsafe ushort* GetAssemblyLocation(CDotNetAssembly* assembly)
     {
@@ -83,7 +83,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe AssemblyRoot* AssemblyRootConstruct(AssemblyRoot* root)
     {
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(null);
         System.IntPtr pointer = (nint)handle;
         *(int*)root = pointer.ToInt32();
         return root;
@@ -98,7 +98,7 @@ internal partial class Module1
     public static unsafe AssemblyRoot* AssemblyRootAssign(AssemblyRoot* root, System.Reflection.Assembly value)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)root);
-        handle.Target = (object)value;
+        handle.Target = value;
         return root;
     }
     public static unsafe System.Reflection.Assembly AssemblyRootGet(AssemblyRoot* root)
@@ -116,7 +116,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe ModuleArrayRoot* ModuleArrayRootConstruct(ModuleArrayRoot* root, System.Reflection.Module[] value)
     {
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc((object)value);
+        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(value);
         System.IntPtr pointer = (nint)handle;
         *(int*)root = pointer.ToInt32();
         return root;
@@ -131,7 +131,7 @@ internal partial class Module1
     public static unsafe ModuleArrayRoot* ModuleArrayRootAssign(ModuleArrayRoot* root, System.Reflection.Module[] value)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)root);
-        handle.Target = (object)value;
+        handle.Target = value;
         return root;
     }
     public static unsafe System.Reflection.Module[] ModuleArrayRootGet(ModuleArrayRoot* root)
@@ -161,7 +161,7 @@ internal partial class Module1
             delete((void*)constructor);
         }
 
-        return (void*)constructor;
+        return constructor;
     }
     public static unsafe void SetConstructorKey(CDotNetConstructor* constructor, ushort* pszKey)
     {
@@ -171,38 +171,38 @@ internal partial class Module1
     }
     public static unsafe int GetConstructorParameterCount(CDotNetConstructor* constructor)
     {
-        int count = ((System.Array)((System.Reflection.MethodBase)ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4))).GetParameters()).Length;
+        int count = ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4)).GetParameters().Length;
         return count;
     }
     public static unsafe int IsConstructorVirtual(CDotNetConstructor* constructor)
     {
-        bool value = ((System.Reflection.MethodBase)ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4))).IsVirtual;
+        bool value = ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4)).IsVirtual;
         return value ? 1 : 0;
     }
     public static unsafe int IsConstructorStatic(CDotNetConstructor* constructor)
     {
-        bool value = ((System.Reflection.MethodBase)ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4))).IsStatic;
+        bool value = ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4)).IsStatic;
         return value ? 1 : 0;
     }
     public static unsafe int IsConstructorPrivate(CDotNetConstructor* constructor)
     {
-        bool value = ((System.Reflection.MethodBase)ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4))).IsPrivate;
+        bool value = ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4)).IsPrivate;
         return value ? 1 : 0;
     }
     public static unsafe int IsConstructorPublic(CDotNetConstructor* constructor)
     {
-        bool value = ((System.Reflection.MethodBase)ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4))).IsPublic;
+        bool value = ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4)).IsPublic;
         return value ? 1 : 0;
     }
     public static unsafe int IsConstructorInfoConstructor(CDotNetConstructor* constructor)
     {
-        bool value = ((System.Reflection.MethodBase)ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4))).IsConstructor;
+        bool value = ConstructorRootGet((ConstructorInfoRoot*)((nint)constructor + 4)).IsConstructor;
         return value ? 1 : 0;
     }
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe ConstructorInfoRoot* ConstructorRootConstruct(ConstructorInfoRoot* root)
     {
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(null);
         System.IntPtr pointer = (nint)handle;
         *(int*)root = pointer.ToInt32();
         return root;
@@ -217,7 +217,7 @@ internal partial class Module1
     public static unsafe ConstructorInfoRoot* ConstructorRootAssign(ConstructorInfoRoot* root, System.Reflection.ConstructorInfo value)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)root);
-        handle.Target = (object)value;
+        handle.Target = value;
         return root;
     }
     public static unsafe System.Reflection.ConstructorInfo ConstructorRootGet(ConstructorInfoRoot* root)
@@ -315,19 +315,15 @@ internal partial class Module1
             delete((void*)field);
         }
 
-        return (void*)field;
+        return field;
     }
     public static unsafe ushort* GetFieldName(CDotNetField* field)
     {
         if (StringIsEmpty((CTString*)((nint)field + 8)) != 0)
         {
-            ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).Name);
-            buffer = allocated;
-            text = (ushort*)((System.IntPtr)buffer).ToPointer();
+            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).Name);
             StringAssign((CTString*)((nint)field + 8), text);
-            toFree = new System.IntPtr(text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)toFree);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
         }
 
         ushort* result = StringGet((CTString*)((nint)field + 8));
@@ -337,13 +333,9 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)field + 12)) != 0)
         {
-            ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.Name);
-            buffer = allocated;
-            text = (ushort*)((System.IntPtr)buffer).ToPointer();
+            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.Name);
             StringAssign((CTString*)((nint)field + 12), text);
-            toFree = new System.IntPtr(text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)toFree);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
         }
 
         ushort* result = StringGet((CTString*)((nint)field + 12));
@@ -353,13 +345,9 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)field + 16)) != 0)
         {
-            ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.FullName);
-            buffer = allocated;
-            text = (ushort*)((System.IntPtr)buffer).ToPointer();
+            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.FullName);
             StringAssign((CTString*)((nint)field + 16), text);
-            toFree = new System.IntPtr(text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)toFree);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
         }
 
         ushort* result = StringGet((CTString*)((nint)field + 16));
@@ -383,7 +371,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe FieldInfoRoot* FieldRootConstruct(FieldInfoRoot* root)
     {
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(null);
         System.IntPtr pointer = (nint)handle;
         *(int*)root = pointer.ToInt32();
         return root;
@@ -398,7 +386,7 @@ internal partial class Module1
     public static unsafe FieldInfoRoot* FieldRootAssign(FieldInfoRoot* root, System.Reflection.FieldInfo value)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)root);
-        handle.Target = (object)value;
+        handle.Target = value;
         return root;
     }
     public static unsafe System.Reflection.FieldInfo FieldRootGet(FieldInfoRoot* root)
@@ -473,7 +461,7 @@ internal partial class Module1
             delete((void*)info);
         }
 
-        return (void*)info;
+        return info;
     }
     public static unsafe int FinderAddDirectory(CDotNetFinder* finder, ushort* pszDir)
     {
@@ -510,7 +498,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe ObjectRoot* ObjectRootConstruct(ObjectRoot* root)
     {
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(null);
         System.IntPtr pointer = (nint)handle;
         *(int*)root = pointer.ToInt32();
         return root;
@@ -566,7 +554,7 @@ internal partial class Module1
             delete((void*)name);
         }
 
-        return (void*)name;
+        return name;
     }
     public static unsafe void AssemblyNameDestruct(CDotNetLoader.STNomAssemblage* name)
     {
@@ -649,7 +637,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe TypeRoot* TypeRootConstruct(TypeRoot* root, System.Type value)
     {
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc((object)value);
+        System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(value);
         System.IntPtr pointer = (nint)handle;
         *(int*)root = pointer.ToInt32();
         return root;
@@ -725,7 +713,7 @@ internal partial class Module1
             delete((void*)method);
         }
 
-        return (void*)method;
+        return method;
     }
     public static unsafe void SetMethodKey(CDotNetMethod* method, ushort* pszKey)
     {
@@ -737,13 +725,9 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)method + 8)) != 0)
         {
-            ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).Name);
-            buffer = allocated;
-            text = (ushort*)((System.IntPtr)buffer).ToPointer();
+            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).Name);
             StringAssign((CTString*)((nint)method + 8), text);
-            toFree = new System.IntPtr(text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)toFree);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
         }
 
         ushort* result = StringGet((CTString*)((nint)method + 8));
@@ -753,13 +737,9 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)method + 12)) != 0)
         {
-            ushort* text;
-            nint toFree; nint buffer; nint allocated = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).ReturnType.Name);
-            buffer = allocated;
-            text = (ushort*)((System.IntPtr)buffer).ToPointer();
+            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).ReturnType.Name);
             StringAssign((CTString*)((nint)method + 12), text);
-            toFree = new System.IntPtr(text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)toFree);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
         }
 
         ushort* result = StringGet((CTString*)((nint)method + 12));

@@ -239,12 +239,9 @@ unsafe partial class Module1
         {
             {
                 //  on doit changer szName 
-                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).ReturnType.FullName));
+                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).ReturnType.FullName);
                 StringAssign((CTString*)&i->m_cnameChgtFoncName, ret);
-                {
-                    System.IntPtr myos = (System.IntPtr)ret;
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
             }
 
         }
@@ -424,12 +421,9 @@ unsafe partial class Module1
         {
             {
                 //  on doit changer szName 
-                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).Name));
+                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).Name);
                 StringAssign((CTString*)&i->m_cnameChgtName, ret);
-                {
-                    System.IntPtr myos = (System.IntPtr)ret;
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
             }
 
         }
@@ -446,12 +440,9 @@ unsafe partial class Module1
             {
                 System.Type pgcType = ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
-                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.Name));
+                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.Name);
                 StringAssign((CTString*)&i->m_cnameChgtType, ret);
-                {
-                    System.IntPtr myos = (System.IntPtr)ret;
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
             }
 
         }
@@ -468,12 +459,9 @@ unsafe partial class Module1
             {
                 System.Type pgcType = ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
-                ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.FullName));
+                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.FullName);
                 StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
-                {
-                    System.IntPtr myos = (System.IntPtr)ret;
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
             }
 
         }
@@ -504,12 +492,9 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).Name));
+            ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).Name);
             StringAssign((CTString*)&i->m_cnameChgtName, ret);
-            {
-                System.IntPtr myos = (System.IntPtr)ret;
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-            }
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
@@ -522,12 +507,9 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtType) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.Name));
+            ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.Name);
             StringAssign((CTString*)&i->m_cnameChgtType, ret);
-            {
-                System.IntPtr myos = (System.IntPtr)ret;
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-            }
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtType));
         return ret;
@@ -540,12 +522,9 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtTypeFullName) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)(void*)(System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.FullName));
+            ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.FullName);
             StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
-            {
-                System.IntPtr myos = (System.IntPtr)ret;
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(myos);
-            }
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtTypeFullName));
         return ret;
