@@ -321,9 +321,7 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)field + 8)) != 0)
         {
-            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).Name);
-            StringAssign((CTString*)((nint)field + 8), text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
+            StringSetManaged((CTString*)((nint)field + 8), FieldRootGet((FieldInfoRoot*)((nint)field + 4)).Name);
         }
 
         ushort* result = StringGet((CTString*)((nint)field + 8));
@@ -333,9 +331,7 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)field + 12)) != 0)
         {
-            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.Name);
-            StringAssign((CTString*)((nint)field + 12), text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
+            StringSetManaged((CTString*)((nint)field + 12), FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.Name);
         }
 
         ushort* result = StringGet((CTString*)((nint)field + 12));
@@ -345,9 +341,7 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)field + 16)) != 0)
         {
-            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.FullName);
-            StringAssign((CTString*)((nint)field + 16), text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
+            StringSetManaged((CTString*)((nint)field + 16), FieldRootGet((FieldInfoRoot*)((nint)field + 4)).FieldType.FullName);
         }
 
         ushort* result = StringGet((CTString*)((nint)field + 16));
@@ -725,9 +719,7 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)method + 8)) != 0)
         {
-            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).Name);
-            StringAssign((CTString*)((nint)method + 8), text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
+            StringSetManaged((CTString*)((nint)method + 8), MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).Name);
         }
 
         ushort* result = StringGet((CTString*)((nint)method + 8));
@@ -737,9 +729,7 @@ internal partial class Module1
     {
         if (StringIsEmpty((CTString*)((nint)method + 12)) != 0)
         {
-            ushort* text = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).ReturnType.Name);
-            StringAssign((CTString*)((nint)method + 12), text);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)text);
+            StringSetManaged((CTString*)((nint)method + 12), MethodFromHandle((MethodInfoHandle*)((nint)method + 4)).ReturnType.Name);
         }
 
         ushort* result = StringGet((CTString*)((nint)method + 12));

@@ -239,9 +239,7 @@ unsafe partial class Module1
         {
             {
                 //  on doit changer szName 
-                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).ReturnType.FullName);
-                StringAssign((CTString*)&i->m_cnameChgtFoncName, ret);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+                StringSetManaged((CTString*)&i->m_cnameChgtFoncName, MethodFromHandle((MethodInfoHandle*)&i->m_phMethode).ReturnType.FullName);
             }
 
         }
@@ -421,9 +419,7 @@ unsafe partial class Module1
         {
             {
                 //  on doit changer szName 
-                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).Name);
-                StringAssign((CTString*)&i->m_cnameChgtName, ret);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+                StringSetManaged((CTString*)&i->m_cnameChgtName, ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).Name);
             }
 
         }
@@ -440,9 +436,7 @@ unsafe partial class Module1
             {
                 System.Type pgcType = ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
-                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.Name);
-                StringAssign((CTString*)&i->m_cnameChgtType, ret);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+                StringSetManaged((CTString*)&i->m_cnameChgtType, pgcType.Name);
             }
 
         }
@@ -459,9 +453,7 @@ unsafe partial class Module1
             {
                 System.Type pgcType = ParameterFromHandle((ParameterInfoHandle*)&i->m_pDotNetParameter).ParameterType;
                 //  on doit changer szName 
-                ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(pgcType.FullName);
-                StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+                StringSetManaged((CTString*)&i->m_cnameChgtTypeFullName, pgcType.FullName);
             }
 
         }
@@ -492,9 +484,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtName) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).Name);
-            StringAssign((CTString*)&i->m_cnameChgtName, ret);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+            StringSetManaged((CTString*)&i->m_cnameChgtName, PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).Name);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtName));
         return ret;
@@ -507,9 +497,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtType) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.Name);
-            StringAssign((CTString*)&i->m_cnameChgtType, ret);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+            StringSetManaged((CTString*)&i->m_cnameChgtType, PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.Name);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtType));
         return ret;
@@ -522,9 +510,7 @@ unsafe partial class Module1
         if (StringIsEmpty((CTString*)&i->m_cnameChgtTypeFullName) != 0)
         {
             //  on doit changer szName 
-            ret = (ushort*)System.Runtime.InteropServices.Marshal.StringToHGlobalUni(PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.FullName);
-            StringAssign((CTString*)&i->m_cnameChgtTypeFullName, ret);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ret);
+            StringSetManaged((CTString*)&i->m_cnameChgtTypeFullName, PropertyFromHandle((PropertyInfoHandle*)&i->m_phPropertyInfo).PropertyType.FullName);
         }
         ret = (StringGet((CTString*)&i->m_cnameChgtTypeFullName));
         return ret;
